@@ -1,0 +1,17 @@
+using System.Web;
+
+namespace zalmenex.Models.Export
+{
+    public class RazorTemplateFactory : ExportTemplateFactory
+    {
+        public RazorTemplateFactory()
+        { }
+
+        protected override string GetTemplatesSubFolder()
+        {
+            // Resolves against the current request, so this only works while an HttpContext
+            // exists.
+            return HttpContext.Current.Server.MapPath(@"~/Resources/Export/Razor");
+        }
+    }
+}
