@@ -20,6 +20,12 @@ abstract internal class DataSource
         return null;
     }
 
+    public abstract string Get();
+
+    public abstract void Set(string value);
+
+    public abstract void Reset();
+
     public abstract string GetLabel();
 
     protected abstract bool IsReady();

@@ -49,13 +49,13 @@ internal sealed class ExtendedPropertyAccessor : DataSource {
 		_request = HttpContext.Current.Request;
 
 		// Storing values sent through request in local variables.
-		this.PropertyName = _request.Params["PropertyName"];
-		this.Level0Type = _request.Params["TableName"];
-		this.Level1Type = _request.Params["ColumnName"];
-		this.Level2Type = _request.Params["IndexType"];
-		this.Level0Name = _request.Params["Level1Name"];
-		this.Level1Name = _request.Params["Level2Name"];
-		this.Level2Name = _request.Params["Level2Type"];
+		this.PropertyName = _request.Params["Prop"];
+		this.Level0Type = _request.Params["L0type"];
+		this.Level1Type = _request.Params["L1type"];
+		this.Level2Type = _request.Params["L2type"];
+		this.Level0Name = _request.Params["L0name"];
+		this.Level1Name = _request.Params["L1name"];
+		this.Level2Name = _request.Params["L2name"];
 	}
 
 	/// <summary>

@@ -25,7 +25,7 @@ namespace zalmenex
             routes.MapRoute(
                 "Default",                                              // Route name
                 "{controller}/{action}/{id}",                           // URL with parameters
-                new { controller = "Home", action = "Index", id = UrlParameter.Optional }  // Parameter defaults
+                new { controller = "Explorer", action = "Index", id = UrlParameter.Optional }  // Parameter defaults
             );
 
         }

@@ -17,7 +17,7 @@ namespace zalmenex.Controllers
             {
                 DataSource dal = DataSource.Create(Dal);
                 Response.Cache.SetCacheability(HttpCacheability.NoCache);
-                description = dal.GetDatabaseObjectDescription();
+                description = dal.Get();
             }
             var dto = new ValueOrError<string, string>(description, objectName);
 
@@ -33,7 +33,7 @@ namespace zalmenex.Controllers
                 DataSource dal = DataSource.Create(Dal);
                 if (dal != null)
                 {
-                    dal.SetDatabaseObjectDescription(descriptionText);
+                    dal.Set(descriptionText);
                 }
 
                 return string.Empty;

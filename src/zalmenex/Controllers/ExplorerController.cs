@@ -3,6 +3,7 @@ namespace zalmenex.Controllers
     using zalmenex.Models;
     using zalmenex.Models.DataAccessLayer;
     using zalmenex.Utils;
+    using AppContext = zalmenex.Utils.AppContext;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -74,7 +74,7 @@ namespace zalmenex.Controllers
             var serializer = new JavaScriptSerializer();
             var job = serializer.Deserialize<ExportJob>(HttpUtility.UrlDecode(data));
             var metadata = new XmlExportBuilder(job, Dal);
-            var xDoc = metadata.GenerateDocument();
+            var xDoc = metadata.BuildDocument();
             var xsltTemplateFactory = new XsltTemplateFactory();
 
             var xsltTemplate = string.IsNullOrEmpty(xsltTemplateName) || xsltTemplateName.ToLower() == @"(no xslt)"

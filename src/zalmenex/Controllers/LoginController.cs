@@ -106,7 +106,7 @@ namespace zalmenex.Controllers
             cookie[Consts.Database] = Database;
             Response.Cookies.Add(cookie);
 
-            string url = Url.Action("TreeBrowser", "BrowserTree",
+            string url = Url.Action("Index", "Explorer",
                                     new {server = Server, database = Database});
             Response.Redirect(url);
 

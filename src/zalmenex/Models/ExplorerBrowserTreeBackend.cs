@@ -2,10 +2,7 @@ using zalmenex.Models.DataAccessLayer;
 using zalmenex.ViewModels;
 
 using zalmenex.Utils;
-using zalmenex.Settings;
 using System.Web;
-using zalmenex.Models.DataAccessLayer.Extensions;
-using zalmenex.Models.DataAccessLayer.models.DataAccessLayer;
 
 namespace zalmenex.Models
 {

@@ -26,6 +26,11 @@ namespace zalmenex.Utils
         #endregion
 
         #region Public Properties
+        public int CmdCount
+        {
+            get { return queryCount; }
+        }
+
         public SqlCommand Command
         {
             get { return _cmd; }

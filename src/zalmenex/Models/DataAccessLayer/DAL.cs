@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using zalmenex.Utils;
+using AppContext = zalmenex.Utils.AppContext;
 using zalmenex.Models.Search;
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Common;
@@ -23,7 +24,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       // A null or empty name keeps whatever extended property the dialect starts with.
       if (!string.IsNullOrEmpty(extendedPropertyName))
-        GetScriptProvider().SetExtendedProperty(extendedPropertyName);
+        GetScriptProvider().SetDelimiter(extendedPropertyName);
     }
 
     /// <summary>
@@ -431,7 +432,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getDbExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER);
+      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER);
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_PROPERTYNAME, propertyName),
           new SqlParameter(SqlDialect.SQL_PROPERTYVALUE, value) });
       cmd.ExecuteNonQuery();
@@ -446,7 +447,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getExtendedPropertyDeleteQuery(SqlDialect.SQL_VALUE_GETTER);
+      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER);
 
       cmd.Parameters.Add(new SqlParameter(SqlDialect.SQL_PROPERTYNAME, propertyName));
 
@@ -466,7 +467,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getDbExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
+      cmd.CommandText = GetScriptProvider().BuildQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
           SqlDialect.SQL_L0NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -493,7 +494,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getDbExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER, L0Type,
+      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER, L0Type,
           SqlDialect.SQL_L0NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -512,7 +513,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getExtendedPropertyDeleteQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
+      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
           SqlDialect.SQL_L0NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -534,7 +535,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getDbExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().BuildQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -563,7 +564,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getDbExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
+      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
           L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER);
 
@@ -585,7 +586,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getExtendedPropertyDeleteQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -608,7 +609,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getDbExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().BuildQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER, L2Type, SqlDialect.SQL_L2NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -634,7 +635,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getDbExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
+      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
           L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER, L2Type, SqlDialect.SQL_L2NAME_GETTER);
 
@@ -656,7 +657,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().getExtendedPropertyDeleteQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER, L2Type, SqlDialect.SQL_L2NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -765,7 +766,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableNames(SearchType st, string searchString, SqlCmdBatch batch = null)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().getTableSearchQuery(st, null);
+      cmd.CommandText = GetScriptProvider().RenderSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(batch.AddPrefix(SS_SEARCH_STRING), searchString),
                                                     new SqlParameter(batch.AddPrefix(ST_USER_NAME), GetScriptProvider().GetDelimiter())});
 
@@ -785,7 +786,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableColumnNames(SearchType st, string searchString, SqlCmdBatch batch = null)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().getTableColumnsSearchQuery(st, null);
+      cmd.CommandText = GetScriptProvider().FormatSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
                                                     new SqlParameter(ST_USER_NAME, GetScriptProvider().GetDelimiter())});
 
@@ -859,7 +860,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchProcedureParameterNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().getProcedureParameterSearchQuery(st, null);
+      cmd.CommandText = GetScriptProvider().RenderSearchClause(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -899,7 +900,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchFunctionParameterNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().getFunctionParameterSearchQuery(st, null);
+      cmd.CommandText = GetScriptProvider().RenderSearchAliasBody(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 

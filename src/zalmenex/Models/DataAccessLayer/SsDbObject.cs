@@ -1,5 +1,4 @@
 using zalmenex.Utils;
-using zalmenex.Models.DataAccessLayer.models.DataAccessLayer;
 namespace zalmenex.Models.DataAccessLayer
 {
     /// <summary>

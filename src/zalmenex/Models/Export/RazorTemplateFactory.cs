@@ -1,3 +1,4 @@
+using System.IO;
 using System.Web;
 
 namespace zalmenex.Models.Export
@@ -6,6 +7,11 @@ namespace zalmenex.Models.Export
     {
         public RazorTemplateFactory()
         { }
+
+        public override string GetTemplatePath(TemplateInfo template)
+        {
+            return Path.Combine(GetTemplatesSubFolder(), template.TemplateName);
+        }
 
         protected override string GetTemplatesSubFolder()
         {

@@ -58,7 +58,7 @@ namespace zalmenex.Models.Export
       // inside the array, so no attribute is written for it.
       XAttribute[] lRetVal = {
                                new XAttribute("displayName", DAL.FormatDataTypeString(pDataType.Name, pDataType.MaximumLength, pDataType.NumericPrecision, pDataType.NumericScale)),
-                               new XAttribute("name", pDataType.Name),
+                               new XAttribute("type", pDataType.Name),
                                new XAttribute("precision", pDataType.NumericPrecision),
                                new XAttribute("scale", pDataType.NumericScale),
                                (pDataType.MaximumLength > 0) ? new XAttribute("maxLength", pDataType.MaximumLength) : null

@@ -5,7 +5,7 @@ using System.Text;
 /// <summary>
 /// Immutable schema and name pair, compared and hashed by value.
 /// </summary>
-internal sealed class QualifiedName2<T0, T1>
+internal sealed class QualifiedName<T0, T1>
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
     private readonly T0 schemaValue;
@@ -13,7 +13,7 @@ internal sealed class QualifiedName2<T0, T1>
     private readonly T1 nameValue;
 
     [System.Diagnostics.DebuggerHidden]
-    public QualifiedName2(T0 schema, T1 name)
+    public QualifiedName(T0 schema, T1 name)
     {
         this.schemaValue = schema;
         this.nameValue = name;
@@ -46,7 +46,7 @@ internal sealed class QualifiedName2<T0, T1>
     {
         // Both parts are compared with default comparers, so string parts compare ordinally and
         // case-sensitively.
-        QualifiedName2<T0, T1> other = obj as QualifiedName2<T0, T1>;
+        QualifiedName<T0, T1> other = obj as QualifiedName<T0, T1>;
         return ((other != null) && EqualityComparer<T0>.Default.Equals(this.schemaValue, other.schemaValue) && EqualityComparer<T1>.Default.Equals(this.nameValue, other.nameValue));
     }
 

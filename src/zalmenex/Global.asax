@@ -1,0 +1,1 @@
+<%@ Application Inherits="zalmenex.MvcApplication" Language="C#" %>
