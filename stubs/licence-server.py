@@ -14,10 +14,11 @@ REFUSAL = ("This licence server issues no licences.",)
 class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         self.rfile.read(int(self.headers.get("Content-Length", 0)))
-        messages = "".join("<string>%s</string>" % escape(m) for m in REFUSAL)
+        messages = "".join("<b:string>%s</b:string>" % escape(m) for m in REFUSAL)
         body = ('<?xml version="1.0" encoding="utf-8"?>'
                 '<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body>'
-                '<GetLicenseFileResponse xmlns="http://tempuri.org/"><GetLicenseFileResult>'
+                '<GetLicenseFileResponse xmlns="http://tempuri.org/"><GetLicenseFileResult'
+                ' xmlns:b="http://schemas.microsoft.com/2003/10/Serialization/Arrays">'
                 '<ErrorMessages>%s</ErrorMessages>'
                 '</GetLicenseFileResult></GetLicenseFileResponse></s:Body></s:Envelope>' % messages).encode("utf-8")
         self.send_response(200)

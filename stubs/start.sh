@@ -31,13 +31,13 @@ fi
 
 # The licence server stand-in.
 if [ ! -f "$RUN_DIR/licence.pid" ] || ! kill -0 "$(cat "$RUN_DIR/licence.pid")" 2>/dev/null; then
-  nohup python3 "$top/stubs/licence-server.py" "$BIND" "$LICENCE_PORT" >"$RUN_DIR/licence.log" 2>&1 &
+  setsid nohup python3 "$top/stubs/licence-server.py" "$BIND" "$LICENCE_PORT" >"$RUN_DIR/licence.log" 2>&1 &
   echo $! >"$RUN_DIR/licence.pid"
 fi
 
 # The site: mono-fastcgi-server4 behind nginx.
 if [ ! -f "$RUN_DIR/fastcgi.pid" ] || ! kill -0 "$(cat "$RUN_DIR/fastcgi.pid")" 2>/dev/null; then
-  MONO_IOMAP=all nohup fastcgi-mono-server4 "/applications=/:$top/src/zalmenex" \
+  MONO_IOMAP=all setsid nohup fastcgi-mono-server4 "/applications=/:$top/src/zalmenex" \
     "/socket=tcp:$BIND:$FCGI_PORT" /printlog=true >"$RUN_DIR/fastcgi.log" 2>&1 &
   echo $! >"$RUN_DIR/fastcgi.pid"
 fi

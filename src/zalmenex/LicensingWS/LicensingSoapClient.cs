@@ -1,5 +1,5 @@
+using System.Runtime.Serialization;
 using System.ServiceModel;
-using System.Xml.Serialization;
 
 namespace zalmenex.LicensingWS
 {
@@ -7,7 +7,6 @@ namespace zalmenex.LicensingWS
     /// The licence server's SOAP service: a licence file for a serial number and computer id.
     /// </summary>
     [ServiceContract(Namespace = LicensingSoapClient.Namespace, ConfigurationName = "LicensingWS.LicensingSoap")]
-    [XmlSerializerFormat]
     public interface LicensingSoap
     {
         [OperationContract(Action = LicensingSoapClient.Namespace + "GetLicenseFile")]
@@ -17,11 +16,13 @@ namespace zalmenex.LicensingWS
     /// <summary>
     /// The licence file's text, or the reasons the server gave none.
     /// </summary>
-    [XmlType(Namespace = LicensingSoapClient.Namespace)]
+    [DataContract(Namespace = LicensingSoapClient.Namespace)]
     public class LicensingResult
     {
+        [DataMember]
         public string[] ErrorMessages { get; set; }
 
+        [DataMember]
         public string FileContents { get; set; }
     }
 
