@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using System.Text;
+using System.Web.Configuration;
 using System.Web.Hosting;
-using System.Xml;
-using System.Xml.Linq;
 
 namespace zalmenex.Models
 {
@@ -17,24 +15,20 @@ namespace zalmenex.Models
         public string Password { get; set; }
 
         /// <summary>
-        /// Changes the user's password in Web.config, leaving the rest of the file as it is; false
-        /// when Web.config holds no such user.
+        /// Changes the user's password in Web.config; false when Web.config holds no such user.
         /// </summary>
         public static bool SetPassword(string userName, string newPassword)
         {
-            string path = HostingEnvironment.MapPath("~/Web.config");
-            XDocument config = XDocument.Load(path, LoadOptions.PreserveWhitespace);
-            XElement user = config.Descendants("credentials").Elements("user")
-                .FirstOrDefault(u => string.Equals((string)u.Attribute("name"), userName, StringComparison.OrdinalIgnoreCase));
+            var config = WebConfigurationManager.OpenWebConfiguration(HostingEnvironment.ApplicationVirtualPath);
+            var section = (AuthenticationSection)config.GetSection("system.web/authentication");
+            FormsAuthenticationUser user = section.Forms.Credentials.Users.Cast<FormsAuthenticationUser>()
+                .FirstOrDefault(u => string.Equals(u.Name, userName, StringComparison.OrdinalIgnoreCase));
             if (user == null)
             {
                 return false;
             }
-            user.SetAttributeValue("password", newPassword);
-            using (XmlWriter writer = XmlWriter.Create(path, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
-            {
-                config.Save(writer);
-            }
+            user.Password = newPassword;
+            config.Save();
             return true;
         }
     }
