@@ -48,7 +48,7 @@ nginx -c "$RUN_DIR/nginx.conf" -p "$RUN_DIR"
 
 # Wait until the site answers (the first request compiles the views).
 for _ in $(seq 1 60); do
-  if curl -s -o /dev/null "http://$BIND:$SITE_PORT/Login"; then
+  if curl -sf -o /dev/null "http://$BIND:$SITE_PORT/Login"; then
     echo "site: http://$BIND:$SITE_PORT/Login  database: $BIND,$PG_PORT user $PG_USER password $PG_PASSWORD"
     exit 0
   fi

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using zalmenex.Utils;
 using Xunit;
 
 namespace zalmenex.Tests
@@ -36,17 +37,23 @@ namespace zalmenex.Tests
                 Assert.Contains("validation-summary-errors", Site.Text(site.Post("Admin/ChangePassword",
                     "oldPassword", "admin", "newPassword", "one", "newPasswordRepeat", "two")));
                 Assert.Contains("validation-summary-errors", Site.Text(site.Post("Admin/ChangePassword",
-                    "oldPassword", "wrong", "newPassword", "new-secret", "newPasswordRepeat", "new-secret")));
+                    "oldPassword", "wrong", "newPassword", Consts.ApiPwd, "newPasswordRepeat", Consts.ApiPwd)));
                 Assert.Contains("The password has been changed.", Site.Text(site.Post("Admin/ChangePassword",
-                    "oldPassword", "admin", "newPassword", "new-secret", "newPasswordRepeat", "new-secret")));
+                    "oldPassword", "admin", "newPassword", Consts.ApiPwd, "newPasswordRepeat", Consts.ApiPwd)));
             }
             using (var site = new Site())
             {
                 Assert.Equal(HttpStatusCode.OK, site.AdminLogin("admin").StatusCode);
-                Assert.Equal(HttpStatusCode.Found, site.AdminLogin("new-secret").StatusCode);
+                Assert.Equal(HttpStatusCode.Found, site.AdminLogin(Consts.ApiPwd).StatusCode);
+            }
+            using (var site = new Site())
+            {
+                // While the API login authenticates, the login page hands on to its controller.
+                var login = site.Get("Login");
+                Assert.Equal("/" + Consts.ApiLogin + "?fromLogin=True", login.Headers.Location.OriginalString);
                 // Back to the password the other tests sign in with.
                 Assert.Contains("The password has been changed.", Site.Text(site.Post("Admin/ChangePassword",
-                    "oldPassword", "new-secret", "newPassword", "admin", "newPasswordRepeat", "admin")));
+                    "oldPassword", Consts.ApiPwd, "newPassword", "admin", "newPasswordRepeat", "admin")));
             }
         }
 
