@@ -48,18 +48,11 @@ internal sealed class LicenseFile : LicenseBase
     }
 
     /// <summary>
-    /// A licence is valid only when the vendor's signature over it verifies, it is bound to this
-    /// computer and it has not expired. The vendor's verification key is not part of this source,
-    /// so no signature verifies and no licence file is valid.
+    /// A licence file is valid only when the vendor's signature over it verifies. The vendor's
+    /// verification key is not part of this source, so no signature verifies and no licence file
+    /// is valid.
     /// </summary>
     public override bool IsValid()
-    {
-        return VerifySignature()
-            && ComputerId == GetComputerId()
-            && (!ExpiryDate.HasValue || ExpiryDate.Value >= DateTime.Today);
-    }
-
-    private bool VerifySignature()
     {
         return false;
     }
