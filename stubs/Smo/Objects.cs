@@ -26,16 +26,22 @@ namespace Microsoft.SqlServer.Management.Smo
         public string Name { get; internal set; }
     }
 
-    public abstract class ScriptSchemaObjectBase : NamedSmoObject
+    /// <summary>An object that can carry extended properties.</summary>
+    public abstract class ExtendedPropertiesObject : NamedSmoObject
     {
         internal readonly ExtendedPropertyCollection Properties = new ExtendedPropertyCollection();
+
+        public ExtendedPropertyCollection ExtendedProperties { get { return Properties; } }
+    }
+
+    public abstract class ScriptSchemaObjectBase : ExtendedPropertiesObject
+    {
         internal string Definition;
 
         public string Schema { get; internal set; }
 
         public bool IsSystemObject { get; internal set; }
 
-        public ExtendedPropertyCollection ExtendedProperties { get { return Properties; } }
 
         /// <summary>The object's creation script, a line each.</summary>
         public StringCollection Script()
@@ -76,15 +82,13 @@ namespace Microsoft.SqlServer.Management.Smo
         public int NumericScale { get; internal set; }
     }
 
-    public class Column : NamedSmoObject
+    public class Column : ExtendedPropertiesObject
     {
-        internal readonly ExtendedPropertyCollection Properties = new ExtendedPropertyCollection();
         internal string DeclaredType;
         public DataType DataType { get; internal set; }
         public bool Nullable { get; internal set; }
         public bool Computed { get; internal set; }
         public string ComputedText { get; internal set; }
-        public ExtendedPropertyCollection ExtendedProperties { get { return Properties; } }
     }
 
     public class ColumnCollection : SmoCollection<Column> { }
@@ -96,16 +100,14 @@ namespace Microsoft.SqlServer.Management.Smo
         public string ReferencedColumn { get; internal set; }
     }
 
-    public class ForeignKey : NamedSmoObject
+    public class ForeignKey : ExtendedPropertiesObject
     {
-        internal readonly ExtendedPropertyCollection Properties = new ExtendedPropertyCollection();
         internal readonly SmoCollection<ForeignKeyColumn> ColumnList = new SmoCollection<ForeignKeyColumn>();
         public string ReferencedTable { get; internal set; }
         public string ReferencedTableSchema { get; internal set; }
         public ForeignKeyAction DeleteAction { get; internal set; }
         public bool IsEnabled { get; internal set; }
         public SmoCollection<ForeignKeyColumn> Columns { get { return ColumnList; } }
-        public ExtendedPropertyCollection ExtendedProperties { get { return Properties; } }
     }
 
     public class IndexedColumn : NamedSmoObject
@@ -113,20 +115,17 @@ namespace Microsoft.SqlServer.Management.Smo
         public bool IsComputed { get; internal set; }
     }
 
-    public class Index : NamedSmoObject
+    public class Index : ExtendedPropertiesObject
     {
-        internal readonly ExtendedPropertyCollection Properties = new ExtendedPropertyCollection();
         internal readonly SmoCollection<IndexedColumn> ColumnList = new SmoCollection<IndexedColumn>();
         public bool IsUnique { get; internal set; }
         public bool IsClustered { get; internal set; }
         public bool IsDisabled { get; internal set; }
         public SmoCollection<IndexedColumn> IndexedColumns { get { return ColumnList; } }
-        public ExtendedPropertyCollection ExtendedProperties { get { return Properties; } }
     }
 
-    public class Trigger : NamedSmoObject
+    public class Trigger : ExtendedPropertiesObject
     {
-        internal readonly ExtendedPropertyCollection Properties = new ExtendedPropertyCollection();
         public bool Insert { get; internal set; }
         public bool Update { get; internal set; }
         public bool Delete { get; internal set; }
@@ -135,7 +134,6 @@ namespace Microsoft.SqlServer.Management.Smo
         public bool IsEnabled { get; internal set; }
         public string TextHeader { get; internal set; }
         public string TextBody { get; internal set; }
-        public ExtendedPropertyCollection ExtendedProperties { get { return Properties; } }
     }
 
     public abstract class TableViewTableTypeBase : ScriptSchemaObjectBase
