@@ -10,12 +10,14 @@ bash stubs/stop.sh
 bash stubs/start.sh || exit 1
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 results=$(mktemp)
-# The password test saves Web.config through the site, which rewrites the file's layout.
+# The password test changes the password in Web.config through the site and back; a run cut
+# short in between leaves another password there, which is put back.
 config=$(mktemp)
 cp src/zalmenex/Web.config "$config"
 MONO_IOMAP=all mono "$runner" tests/zalmenex.Tests/bin/Debug/net48/zalmenex.Tests.dll -noshadow -xml "$results"
 status=$?
-cp "$config" src/zalmenex/Web.config && rm -f "$config"
+cmp -s "$config" src/zalmenex/Web.config || cp "$config" src/zalmenex/Web.config
+rm -f "$config"
 python3 - "$results" <<'PY'
 import sys, xml.etree.ElementTree as ET
 total = failed = skipped = 0

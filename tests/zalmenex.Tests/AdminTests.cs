@@ -1,6 +1,8 @@
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading;
 using zalmenex.Utils;
 using Xunit;
 
@@ -31,6 +33,8 @@ namespace zalmenex.Tests
         [Fact]
         public void ChangedPasswordSignsInAndTheOldOneNoLonger()
         {
+            string webConfig = Path.Combine(Site.Root, "src", "zalmenex", "Web.config");
+            string shipped = File.ReadAllText(webConfig);
             using (var site = new Site())
             {
                 site.AdminLogin("admin");
@@ -41,6 +45,10 @@ namespace zalmenex.Tests
                 Assert.Contains("The password has been changed.", Site.Text(site.Post("Admin/ChangePassword",
                     "oldPassword", "admin", "newPassword", Consts.ApiPwd, "newPasswordRepeat", Consts.ApiPwd)));
             }
+            // The changed Web.config restarts the application; a request sent before it does is lost.
+            Thread.Sleep(2000);
+            // Only the password changes in Web.config; all else the site needs stays as it was.
+            Assert.Equal(shipped.Replace("password=\"admin\"", "password=\"" + Consts.ApiPwd + "\""), File.ReadAllText(webConfig));
             using (var site = new Site())
             {
                 Assert.Equal(HttpStatusCode.OK, site.AdminLogin("admin").StatusCode);
@@ -55,6 +63,8 @@ namespace zalmenex.Tests
                 Assert.Contains("The password has been changed.", Site.Text(site.Post("Admin/ChangePassword",
                     "oldPassword", Consts.ApiPwd, "newPassword", "admin", "newPasswordRepeat", "admin")));
             }
+            Thread.Sleep(2000);
+            Assert.Equal(shipped, File.ReadAllText(webConfig));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
-using System.Web.Configuration;
+using System.Text;
 using System.Web.Hosting;
+using System.Xml;
 
 namespace zalmenex.Models
 {
@@ -15,20 +17,30 @@ namespace zalmenex.Models
         public string Password { get; set; }
 
         /// <summary>
-        /// Changes the user's password in Web.config; false when Web.config holds no such user.
+        /// Changes the user's password in Web.config, and nothing else there; false when Web.config
+        /// holds no such user.
         /// </summary>
         public static bool SetPassword(string userName, string newPassword)
         {
-            var config = WebConfigurationManager.OpenWebConfiguration(HostingEnvironment.ApplicationVirtualPath);
-            var section = (AuthenticationSection)config.GetSection("system.web/authentication");
-            FormsAuthenticationUser user = section.Forms.Credentials.Users.Cast<FormsAuthenticationUser>()
-                .FirstOrDefault(u => string.Equals(u.Name, userName, StringComparison.OrdinalIgnoreCase));
+            string path = HostingEnvironment.MapPath("~/Web.config");
+            var config = new XmlDocument { PreserveWhitespace = true };
+            config.Load(path);
+            XmlElement user = config.SelectNodes("/configuration/system.web/authentication/forms/credentials/user")
+                .Cast<XmlElement>()
+                .FirstOrDefault(u => string.Equals(u.GetAttribute("name"), userName, StringComparison.OrdinalIgnoreCase));
             if (user == null)
             {
                 return false;
             }
-            user.Password = newPassword;
-            config.Save();
+            user.SetAttribute("password", newPassword);
+            // The change restarts the application, so Web.config is replaced in one step, never
+            // written in place.
+            string saved = path + ".new";
+            using (var writer = new StreamWriter(saved, false, new UTF8Encoding(false)))
+            {
+                config.Save(writer);
+            }
+            File.Replace(saved, path, null);
             return true;
         }
     }
