@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 
+using zalmenex.Models;
 using zalmenex.Models.Export;
 
 using Microsoft.SqlServer.Management.Smo;
@@ -43,6 +44,11 @@ namespace zalmenex
             RegisterRoutes(RouteTable.Routes);
 
             ViewEngines.Engines.Add(new ExportTemplatesViewEngine());
+        }
+
+        protected void Application_EndRequest()
+        {
+            AdminLoginDetails.ReplaceChangedConfig(Context);
         }
 
         #region fix slashes

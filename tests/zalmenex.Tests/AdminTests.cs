@@ -59,8 +59,7 @@ namespace zalmenex.Tests
                 // While the API login authenticates, the login page hands on to its controller.
                 var login = site.Get("Login");
                 Assert.Equal("/" + Consts.ApiLogin + "?fromLogin=True", login.Headers.Location.OriginalString);
-                // Back to the password the other tests sign in with, from the page as a user opens it.
-                site.Get("Admin/ChangePassword");
+                // Back to the password the other tests sign in with.
                 Assert.Contains("The password has been changed.", Site.Text(site.Post("Admin/ChangePassword",
                     "oldPassword", Consts.ApiPwd, "newPassword", "admin", "newPasswordRepeat", "admin")));
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Web;
 using System.Web.Hosting;
 using System.Xml;
 
@@ -15,6 +16,8 @@ namespace zalmenex.Models
         public string UserName { get; set; }
 
         public string Password { get; set; }
+
+        private const string ChangedConfigKey = "AdminLoginDetails.ChangedConfig";
 
         /// <summary>
         /// Changes the user's password in Web.config, and nothing else there; false when Web.config
@@ -33,15 +36,26 @@ namespace zalmenex.Models
                 return false;
             }
             user.SetAttribute("password", newPassword);
-            // The change restarts the application, so Web.config is replaced in one step, never
-            // written in place.
             string saved = path + ".new";
             using (var writer = new StreamWriter(saved, false, new UTF8Encoding(false)))
             {
                 config.Save(writer);
             }
-            File.Replace(saved, path, null);
+            HttpContext.Current.Items[ChangedConfigKey] = saved;
             return true;
+        }
+
+        /// <summary>
+        /// Puts the Web.config that SetPassword changed in place, in one step, as the request ends: the
+        /// change restarts the application, which ends the requests it is serving.
+        /// </summary>
+        public static void ReplaceChangedConfig(HttpContext context)
+        {
+            var saved = context.Items[ChangedConfigKey] as string;
+            if (saved != null)
+            {
+                File.Replace(saved, context.Server.MapPath("~/Web.config"), null);
+            }
         }
     }
 }
