@@ -20,8 +20,9 @@ namespace zalmenex.Models
         private const string ChangedConfigKey = "AdminLoginDetails.ChangedConfig";
 
         /// <summary>
-        /// Changes the user's password in Web.config, and nothing else there; false when Web.config
-        /// holds no such user.
+        /// Changes the user's password, and nothing else, in a copy of Web.config that
+        /// ReplaceChangedConfig puts in place as the request ends; false when Web.config holds no
+        /// such user.
         /// </summary>
         public static bool SetPassword(string userName, string newPassword)
         {
