@@ -29,18 +29,16 @@ internal abstract partial class SqlDialect {
 	/// Gets the product version using direct sql query.
 	/// </summary>
 	public static string ReadProductVersion(SqlConnection conn) {
-		SqlCommand cmd = conn.CreateCommand();
-		cmd.CommandText = "EXEC SERVERPROPERTY('productversion')";
-		SqlDataReader reader = cmd.ExecuteReader();
-		string version = null;
-		while (reader.Read()) {
-			if (reader.GetString(1) == "productversion") {
-				version = reader.GetString(3);
-				break;
+		using (SqlCommand cmd = conn.CreateCommand()) {
+			cmd.CommandText = "SELECT SERVERPROPERTY('productversion')";
+			using (SqlDataReader reader = cmd.ExecuteReader()) {
+				string version = null;
+				if (reader.Read()) {
+					version = reader.GetString(0);
+				}
+				return version;
 			}
 		}
-		reader.Close();
-		return version;
 	}
 
 	/// <summary>
@@ -155,7 +153,7 @@ internal abstract partial class SqlDialect {
 	
 	public virtual string BuildQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
 		StringBuilder sb = new StringBuilder("exec sp_getextendedproperty ");
-		sb.Append(GetBaseSearchQuery(propName, level0Type, level0Name, level1Type, level1Name, level2Type, level2Name)).Append(")");
+		sb.Append(GetBaseSearchQuery(propName, level0Type, level0Name, level1Type, level1Name, level2Type, level2Name));
 		return sb.ToString();
 	}
 	
@@ -165,7 +163,7 @@ internal abstract partial class SqlDialect {
 		StringBuilder sb1 = new StringBuilder("exec sp_addextendedproperty ");
 		sb1.Append(GetBaseSearchQuery(propName, level0Type, level0Name, level1Type, level1Name, level2Type, level2Name)).AppendLine(", @value = 'nevermind'");
 		sb1.Append("select case when @@rowcount > 0 THEN ").Append(sb).Append(Environment.NewLine);
-		sb1.Append("else ").Append(sb);
+		sb1.Append("else ").Append(sb).Append(" end");
 		return sb1.ToString();
 	}
 	

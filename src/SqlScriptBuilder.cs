@@ -51,7 +51,7 @@ internal sealed class SqlScriptBuilder : SqlDialect
 IF
 (
 	OBJECT_ID(N'{0}', N'V') IS NOT NULL   -- SQL Serverのみ。 ⇒ 定義済み。
-	OR ( DB_NAME() = N'pg_temp' AND NOT EXISTS ( SELECT * FROM information_schema.views WHERE table_schema = 'dbo' AND table_name = '{1}' ) ) -- Postgresqlのみ。 ⇒ 定義済み。
+	OR ( DB_NAME() = N'pg_temp' AND EXISTS ( SELECT * FROM information_schema.views WHERE table_schema = 'dbo' AND table_name = '{1}' ) ) -- Postgresqlのみ。 ⇒ 定義済み。
 )
 BEGIN
 	RETURN;

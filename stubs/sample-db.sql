@@ -1,13 +1,14 @@
 -- Sample database for the SMO stand-in, in PostgreSQL (which stands in for SQL Server here):
 -- a foreign key chain with a cascade, an index, a computed column, a check constraint, a
 -- trigger, a view, a procedure, a scalar and a table function. Comments stand in for
--- extended properties.
+-- extended properties. The street column's name is not ASCII.
 CREATE SCHEMA sales;
 
 CREATE TABLE sales.customer (
     customer_id integer PRIMARY KEY,
     name varchar(100) NOT NULL,
-    email varchar(200)
+    email varchar(200),
+    straße varchar(200)
 );
 COMMENT ON TABLE sales.customer IS 'People and companies that place orders.';
 COMMENT ON COLUMN sales.customer.name IS 'Full name of the customer.';

@@ -73,7 +73,9 @@ namespace zalmenex.Tests
                 var response = site.Post("Export/DownloadXml?xsltTemplateName=Html.xml", "data", AllWithParts, "server", Site.Server, "database", Site.Database);
                 Assert.Equal("text/html", response.Content.Headers.ContentType.MediaType);
                 Assert.Equal("sample-HTML.html", response.Content.Headers.ContentDisposition.FileName);
-                Assert.Contains("<h2>table: sales.order_line</h2>", Site.Text(response));
+                string page = Site.Text(response);
+                Assert.Contains("<h2>table: sales.order_line</h2>", page);
+                Assert.Contains("<td>straße</td>", page);
             }
         }
 
@@ -84,6 +86,13 @@ namespace zalmenex.Tests
             Assert.Contains("<h2>Table sales.customer</h2>", page);
             Assert.Contains("Foreign key fk_order_line_orders references sales.orders (on delete Cascade)", page);
             Assert.Contains("<p>Returns TABLE (order_id, ordered_on)</p>", page);
+        }
+
+        [Fact]
+        public void ExportTreeWithoutAConnectionSaysWhatIsMissing()
+        {
+            using (var site = new Site())
+                Assert.Contains("The ConnectionString property has not been initialized.", Site.Text(site.Get("Export/ListAllDbObjects")));
         }
 
         [Fact]

@@ -40,6 +40,8 @@ namespace zalmenex.Tests
                     "UserName", Site.Settings["PG_USER"], "Password", "wrong"));
                 Assert.Contains("\"Databases\":null", json);
                 Assert.Contains("password authentication failed", json);
+                // The message alone: no stack trace, which would name the site's own methods.
+                Assert.DoesNotContain("ListDatabases", json);
             }
         }
 

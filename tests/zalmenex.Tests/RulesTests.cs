@@ -11,9 +11,9 @@ namespace zalmenex.Tests
         [InlineData("U ", DBObjectType.UserTable, "table")]
         [InlineData("V", DBObjectType.View, "view")]
         [InlineData("P", DBObjectType.SQLStoredProcedure, "procedure")]
-        [InlineData("FN", DBObjectType.SQLScalarFunction, "procedure")]
-        [InlineData("TF", DBObjectType.SQLTableValuedFunction, "trigger")]
-        [InlineData("PK", DBObjectType.PrimaryConstraint, "function")]
+        [InlineData("FN", DBObjectType.SQLScalarFunction, "function")]
+        [InlineData("TF", DBObjectType.SQLTableValuedFunction, "function")]
+        [InlineData("PK", DBObjectType.PrimaryConstraint, "constraint")]
         [InlineData("X", DBObjectType.ExtendedStoredProcedure, null)]
         [InlineData("ZZ", DBObjectType.Unknown, null)]
         public void TypeCodesMapToObjectTypesAndWords(string code, DBObjectType type, string word)
@@ -31,6 +31,20 @@ namespace zalmenex.Tests
         public void DataTypesAreFormatted(string type, int length, int precision, int scale, string expected)
         {
             Assert.Equal(expected, DAL.FormatDataTypeString(type, length, precision, scale));
+        }
+
+        [Fact]
+        public void ExtendedPropertyReadAndWriteQueriesAreWellFormed()
+        {
+            // The dialect is internal to the site; it is built here by its name, as DAL builds it.
+            System.Type dialect = typeof(DAL).Assembly.GetType("SqlScriptBuilder");
+            object builder = System.Activator.CreateInstance(dialect);
+            string read = (string)dialect.GetMethod("BuildQuery", new[] { typeof(string), typeof(string), typeof(string) })
+                .Invoke(builder, new object[] { "@PropertyName", "SCHEMA", "@L0Name" });
+            Assert.Equal(read.Count(c => c == '('), read.Count(c => c == ')'));
+            string write = (string)dialect.GetMethod("BuildValueQuery", new[] { typeof(string), typeof(string) })
+                .Invoke(builder, new object[] { "@PropertyName", "@PropertyValue" });
+            Assert.Matches(@"(?is)\bcase\b.*\bend$", write);
         }
 
         [Fact]

@@ -79,34 +79,39 @@ namespace zalmenex.Controllers
         public JsonResult ListExtendedProperties(string term, string limit)
         {
             SqlDataReader dr = Dal.GetExtendedPropertyNamesReader();
-            int maxItems = 10; // maximum number of items to return
-
-            if (!String.IsNullOrEmpty(limit))
+            try
             {
-                maxItems = int.Parse(limit);
-            }
+                int maxItems = 10; // maximum number of items to return
 
-            int count = 0;
-            List<String> list = new List<String>();
-
-            while (dr.Read())
-            {
-                String itemName = dr.GetString(0);
-
-                if (term == null || itemName.ToUpper().Contains(term.ToUpper()))
+                if (!String.IsNullOrEmpty(limit))
                 {
-                    list.Add(itemName);
-                    count++;
-                    if (count >= maxItems)
+                    maxItems = int.Parse(limit);
+                }
+
+                int count = 0;
+                List<String> list = new List<String>();
+
+                while (dr.Read())
+                {
+                    String itemName = dr.GetString(0);
+
+                    if (term == null || itemName.ToUpper().Contains(term.ToUpper()))
                     {
-                        break;
+                        list.Add(itemName);
+                        count++;
+                        if (count >= maxItems)
+                        {
+                            break;
+                        }
                     }
                 }
-            }
-            
-            dr.Close();
 
-            return ToJson(list);
+                return ToJson(list);
+            }
+            finally
+            {
+                dr.Close();
+            }
         }
     }
 }

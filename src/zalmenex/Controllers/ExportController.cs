@@ -46,8 +46,8 @@ namespace zalmenex.Controllers
             ViewBag.Settings = new[]
                                    {
                                        new SelectListItem {Text = "Don't care", Value = SortOrder.DontCare.ToString(), Selected = true},
-                                       new SelectListItem {Text = "Ascending", Value = SortOrder.Ascending.ToString(), Selected = true},
-                                       new SelectListItem {Text = "Descending", Value = SortOrder.Descending.ToString(), Selected = true}
+                                       new SelectListItem {Text = "Ascending", Value = SortOrder.Ascending.ToString()},
+                                       new SelectListItem {Text = "Descending", Value = SortOrder.Descending.ToString()}
                                    };
 
             return View(job);
@@ -92,7 +92,7 @@ namespace zalmenex.Controllers
             var xt = new XslCompiledTransform();
             xt.Load(xsltTemplateFactory.GetTemplatePath(xsltTemplate));
 
-            var xml = new XmlTextWriter(ms, Encoding.ASCII);
+            var xml = new XmlTextWriter(ms, Encoding.UTF8);
             xt.Transform(xDoc.CreateReader(), xml);
 
             xml.Flush();

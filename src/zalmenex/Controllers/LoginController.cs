@@ -98,8 +98,8 @@ namespace zalmenex.Controllers
             if (cookie == null)
             {
                 cookie = new HttpCookie("LastLogin");
-                cookie.Expires = DateTime.Now.AddDays(10);
             }
+            cookie.Expires = DateTime.Now.AddDays(10);
             cookie[Consts.Server] = Server;
             cookie[Consts.UserName] = UserName;
             cookie[Consts.AuthenticationType] = Authentication;
@@ -126,7 +126,7 @@ namespace zalmenex.Controllers
             }
             catch (Exception ex)
             {
-                error = ex.Message + @":" + ex.StackTrace;
+                error = ex.Message;
             }
             Response.Cache.SetCacheability(HttpCacheability.NoCache);
             JsonResult jsonResult = Json(new {Databases = databases, Error = error}, "application/json", System.Text.Encoding.UTF8);

@@ -57,17 +57,17 @@ namespace zalmenex.Utils
 
         public static string UrlCss(string fileName)
         {
-            return "/Content/Css/" + fileName;
+            return VirtualPath + "Content/Css/" + fileName;
         }
 
         public static string UrlScripts(string fileName)
         {
-            return "/Scripts/" + fileName;
+            return VirtualPath + "Scripts/" + fileName;
         }
 
         public static string UrlImages(string fileName)
         {
-            return "/Content/Images/" + fileName;
+            return VirtualPath + "Content/Images/" + fileName;
         }
 
         public static string ActivationURL

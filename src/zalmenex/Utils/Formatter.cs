@@ -24,7 +24,7 @@ namespace zalmenex.Utils
                 s = Regex.Replace(s, @"\[\[(?!\[).*?(?<!\]\])\]\]", @"<code class=""inner"">$&</code>");
                 s = Regex.Replace(s, @"(?:\r\n|\r|\n)", "<br/>");
                 MatchEvaluator me = new MatchEvaluator(LinkBuilder.ReplaceLink);
-                s = Regex.Replace(s, @"(?:<see cref="")(.+?)(?:\"" ?/>)", me);
+                s = Regex.Replace(s, @"(?:<see cref="")(?<schema>[^"".]+)\.(?<obj>[^"".]+)(?:\.(?<subobj>[^""]+))?(?:\"" ?/>)", me);
             }
 
             if (!pWrapInParagraph)

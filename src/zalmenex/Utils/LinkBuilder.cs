@@ -151,13 +151,13 @@ namespace zalmenex.Utils
             string L2Type,//type
             string L2Name)//name
         {
-            return "EditExtendedProperties?Prop=" + HttpUtility.UrlPathEncode(propertyName) +
-                                        "&L0type=" + HttpUtility.UrlPathEncode(L0Type) +
+            return "EditExtendedProperties?Prop=" + HttpUtility.UrlEncode(propertyName) +
+                                        "&L0type=" + HttpUtility.UrlEncode(L0Type) +
                                         "&L0name=" + HttpUtility.UrlEncode(L0Name) +
-                                        "&L1type=" + HttpUtility.UrlPathEncode(L1Type ?? string.Empty) +
-                                        "&L1name=" + HttpUtility.UrlPathEncode(L1Name ?? string.Empty) +
-                                        "&L2type=" + HttpUtility.UrlPathEncode(L2Type ?? string.Empty) +
-                                        "&L2name=" + HttpUtility.UrlPathEncode(L2Name ?? string.Empty);
+                                        "&L1type=" + HttpUtility.UrlEncode(L1Type ?? string.Empty) +
+                                        "&L1name=" + HttpUtility.UrlEncode(L1Name ?? string.Empty) +
+                                        "&L2type=" + HttpUtility.UrlEncode(L2Type ?? string.Empty) +
+                                        "&L2name=" + HttpUtility.UrlEncode(L2Name ?? string.Empty);
         }
 
         public static string CreateAnchorTag(string subObjType, string subObjName)

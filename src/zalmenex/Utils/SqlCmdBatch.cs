@@ -66,12 +66,18 @@ namespace zalmenex.Utils
         public void Execute()
         {
             SqlDataReader reader = _cmd.ExecuteReader();
-            foreach (ResultsCallback dataResultsHandler in _onResultsCallbacks)
+            try
             {
-                dataResultsHandler(reader);
-                reader.NextResult();
+                foreach (ResultsCallback dataResultsHandler in _onResultsCallbacks)
+                {
+                    dataResultsHandler(reader);
+                    reader.NextResult();
+                }
             }
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
         }    
         #endregion
     }

@@ -28,10 +28,10 @@ namespace zalmenex.Models.DataAccessLayer
     }
 
     /// <summary>
-    /// Takes the connection string and the property name from the current session.
-    /// CreateSmoConnection returns null when the session holds no connection info.
+    /// Takes the connection string and the property name from the current session. When the
+    /// session holds no connection info, CreateSmoConnection returns null and so does the string.
     /// </summary>
-    public DAL() : this(CreateSmoConnection().ConnectionString, AppContext.ExtendedPropertyName)
+    public DAL() : this(CreateSmoConnection()?.ConnectionString, AppContext.ExtendedPropertyName)
     {
     }
 
@@ -221,6 +221,7 @@ namespace zalmenex.Models.DataAccessLayer
           return DAL.GetObjectType(sqlType);
         }
 
+      sqlReader.Close();
       return DBObjectType.Unknown;  //no records
     }
 
@@ -270,26 +271,26 @@ namespace zalmenex.Models.DataAccessLayer
     {
       switch (sqlTypeCode.Trim())
       {
-        case "AF":
+        case "AF": return "function";
         case "C":
         case "D":
         case "F": return "constraint";
         case "FN":
         case "FS":
         case "FT":
-        case "IF":
-        case "IT":
-        case "P": return "procedure";
-        case "PC":
-        case "PG":
-        case "PK":
-        case "R": return "function";
+        case "IF": return "function";
+        case "IT": return "table";
+        case "P":
+        case "PC": return "procedure";
+        case "PG": return "plan guide";
+        case "PK": return "constraint";
+        case "R": return "rule";
         case "RF": return "replication";
         case "S": return "table";
         case "SN": return "synonym";
         case "SQ": return "queue";
-        case "TA":
-        case "TF": return "trigger";
+        case "TA": return "trigger";
+        case "TF": return "function";
         case "TR": return "trigger";
         case "U": return "table";
         case "UQ": return "constraint";
@@ -731,7 +732,8 @@ namespace zalmenex.Models.DataAccessLayer
 
     /// <summary>
     /// The name is bracketed before OBJECT_ID resolves it. For example, schema dbo and object
-    /// Orders become "[dbo].[Orders]". Returns null when no row is read.
+    /// Orders become "[dbo].[Orders]". Returns null when no row is read or the definition is NULL,
+    /// as for a table or a name that does not resolve.
     /// </summary>
     public string GetObjectDefinition(string schemaName, string objectName)
     {
@@ -751,7 +753,8 @@ namespace zalmenex.Models.DataAccessLayer
       // Appends every row returned. Starting from null, the first += yields just the first row's
       // text.
       while (sqlReader.Read())
-        script += sqlReader.GetString(0);
+        if (!sqlReader.IsDBNull(0))
+          script += sqlReader.GetString(0);
 
       sqlReader.Close();
 

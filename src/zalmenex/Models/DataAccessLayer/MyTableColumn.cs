@@ -74,17 +74,22 @@ namespace zalmenex.Models.DataAccessLayer
 
             if (keys.Any())
                 sb.Append("<br/>Referenced in: ");
-            // A list opener is written only when more than one table references the column.
+            // A list, one item a reference, is written only when more than one table references
+            // the column.
             if (keys.Length > 1)
                 sb.Append("<ul>");
 
             foreach (var key in keys)
             {
+                if (keys.Length > 1)
+                    sb.Append("<li>");
                 sb.Append(LinkBuilder.CreateObjectLink(key.fk.FkSchema, key.fk.FkTable, "column", key.de.Key as string, null));
                 if (!key.fk.Enabled)
                     sb.Append("<span style=\"font-weight:bold;color:Red\">[!]</span>");
-                sb.Append(", ");
+                sb.Append(keys.Length > 1 ? "</li>" : ", ");
             }
+            if (keys.Length > 1)
+                sb.Append("</ul>");
 
             string comment = string.Empty;
             if (Description != null)

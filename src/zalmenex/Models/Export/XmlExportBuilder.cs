@@ -173,7 +173,7 @@ namespace zalmenex.Models.Export
         new XElement(ns + "columns",
           from fkc in pForeignKey.Columns.Cast<ForeignKeyColumn>()
           select this.GetForeignKeyColumn(fkc)),
-        this.GetExtendedProperties(pForeignKey.ExtendedProperties));
+        (this.IncludeExtendedProperties) ? this.GetExtendedProperties(pForeignKey.ExtendedProperties) : null);
     }
 
     private XElement GetForeignKeyColumn(ForeignKeyColumn pForeignKeyColumn)

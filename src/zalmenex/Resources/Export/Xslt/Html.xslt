@@ -1,6 +1,6 @@
 <?xml version="1.0" encoding="utf-8"?>
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
-  <xsl:output method="html" encoding="us-ascii" />
+  <xsl:output method="html" encoding="utf-8" />
   <xsl:template match="/zalmenex">
     <html>
       <head><title>Database <xsl:value-of select="@name" /></title></head>
