@@ -5,7 +5,7 @@ using zalmenex.Models.Search;
 using zalmenex.Utils;
 
 internal abstract partial class SqlDialect {
-	protected string Delimiter = "Anonymous";
+	protected string ExtendedPropertyName = "Anonymous";
 
 	protected SqlDialect() { }
 
@@ -74,21 +74,21 @@ internal abstract partial class SqlDialect {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string GetDelimiter() {
-		return Delimiter;
+	public virtual string GetExtendedPropertyName() {
+		return ExtendedPropertyName;
 	}
 
-	public virtual void SetDelimiter(string delimiter) {
-		Delimiter = delimiter;
+	public virtual void SetExtendedPropertyName(string extendedPropertyName) {
+		ExtendedPropertyName = extendedPropertyName;
 	}
 
-	private static StringBuilder GetBaseSearchQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
+	private static StringBuilder GetPropertyArguments(string propName, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
 		StringBuilder sb = new StringBuilder();
 		sb.Append(propName).Append(",").Append(Literal(level0Type)).Append(",").Append(NullIfEmpty(level0Name)).Append(",").Append(Literal(level1Type)).Append(",").Append(NullIfEmpty(level1Name)).Append(",").Append(Literal(level2Type)).Append(",").Append(NullIfEmpty(level2Name));
 		return sb;
 	}
 
-	private static StringBuilder GetBaseSearchQuery(string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
+	private static StringBuilder GetPropertyArguments(string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
 		StringBuilder sb = new StringBuilder();
 		if (!string.IsNullOrEmpty(level0Name) && !string.IsNullOrEmpty(level0Type)) {
 			sb.Append(",").Append(Literal(level0Type)).Append(",").Append(NullIfEmpty(level0Name));
@@ -115,61 +115,61 @@ internal abstract partial class SqlDialect {
 		return strVal ?? "null";
 	}
 
-	public virtual string RenderName(string propName) {
-		return BuildQuery(propName, null, null, null, null, null, null);
+	public virtual string GetExtendedPropertyQuery(string propName) {
+		return GetExtendedPropertyQuery(propName, null, null, null, null, null, null);
 	}
 	
-	public virtual string BuildValueQuery(string propName, string value) {
-		return BuildValueQuery(propName, value, null, null, null, null, null, null);
+	public virtual string SetExtendedPropertyQuery(string propName, string value) {
+		return SetExtendedPropertyQuery(propName, value, null, null, null, null, null, null);
 	}
 	
-	public virtual string BuildLevelQuery(string propName) {
-		return BuildLevelQuery(propName, null, null, null, null, null, null);
+	public virtual string DeleteExtendedPropertyQuery(string propName) {
+		return DeleteExtendedPropertyQuery(propName, null, null, null, null, null, null);
 	}
 	
-	public virtual string BuildQuery(string propName, string level0Type, string level0Name) {
-		return BuildQuery(propName, level0Type, level0Name, null, null, null, null);
+	public virtual string GetExtendedPropertyQuery(string propName, string level0Type, string level0Name) {
+		return GetExtendedPropertyQuery(propName, level0Type, level0Name, null, null, null, null);
 	}
 	
-	public virtual string BuildValueQuery(string propName, string value, string level0Type, string level0Name) {
-		return BuildValueQuery(propName, value, level0Type, level0Name, null, null, null, null);
+	public virtual string SetExtendedPropertyQuery(string propName, string value, string level0Type, string level0Name) {
+		return SetExtendedPropertyQuery(propName, value, level0Type, level0Name, null, null, null, null);
 	}
 	
-	public virtual string BuildLevelQuery(string propName, string level0Type, string level0Name) {
-		return BuildLevelQuery(propName, level0Type, level0Name, null, null, null, null);
+	public virtual string DeleteExtendedPropertyQuery(string propName, string level0Type, string level0Name) {
+		return DeleteExtendedPropertyQuery(propName, level0Type, level0Name, null, null, null, null);
 	}
 	
-	public virtual string BuildQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name) {
-		return BuildQuery(propName, level0Type, level0Name, level1Type, level1Name, null, null);
+	public virtual string GetExtendedPropertyQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name) {
+		return GetExtendedPropertyQuery(propName, level0Type, level0Name, level1Type, level1Name, null, null);
 	}
 	
-	public virtual string BuildValueQuery(string propName, string value, string level0Type, string level0Name, string level1Type, string level1Name) {
-		return BuildValueQuery(propName, value, level0Type, level0Name, level1Type, level1Name, null, null);
+	public virtual string SetExtendedPropertyQuery(string propName, string value, string level0Type, string level0Name, string level1Type, string level1Name) {
+		return SetExtendedPropertyQuery(propName, value, level0Type, level0Name, level1Type, level1Name, null, null);
 	}
 	
-	public virtual string BuildLevelQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name) {
-		return BuildLevelQuery(propName, level0Type, level0Name, level1Type, level1Name, null, null);
+	public virtual string DeleteExtendedPropertyQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name) {
+		return DeleteExtendedPropertyQuery(propName, level0Type, level0Name, level1Type, level1Name, null, null);
 	}
 	
-	public virtual string BuildQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
+	public virtual string GetExtendedPropertyQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
 		StringBuilder sb = new StringBuilder("exec sp_getextendedproperty ");
-		sb.Append(GetBaseSearchQuery(propName, level0Type, level0Name, level1Type, level1Name, level2Type, level2Name));
+		sb.Append(GetPropertyArguments(propName, level0Type, level0Name, level1Type, level1Name, level2Type, level2Name));
 		return sb.ToString();
 	}
 	
-	public virtual string BuildValueQuery(string propName, string value, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
+	public virtual string SetExtendedPropertyQuery(string propName, string value, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
 		StringBuilder sb = new StringBuilder();
-		sb.Append(propName).Append(",").Append(value).Append(GetBaseSearchQuery(level0Type, level0Name, level1Type, level1Name, level2Type, level2Name));
+		sb.Append(propName).Append(",").Append(value).Append(GetPropertyArguments(level0Type, level0Name, level1Type, level1Name, level2Type, level2Name));
 		StringBuilder sb1 = new StringBuilder("exec sp_addextendedproperty ");
-		sb1.Append(GetBaseSearchQuery(propName, level0Type, level0Name, level1Type, level1Name, level2Type, level2Name)).AppendLine(", @value = 'nevermind'");
+		sb1.Append(GetPropertyArguments(propName, level0Type, level0Name, level1Type, level1Name, level2Type, level2Name)).AppendLine(", @value = 'nevermind'");
 		sb1.Append("select case when @@rowcount > 0 THEN ").Append(sb).Append(Environment.NewLine);
 		sb1.Append("else ").Append(sb).Append(" end");
 		return sb1.ToString();
 	}
 	
-	public virtual string BuildLevelQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
+	public virtual string DeleteExtendedPropertyQuery(string propName, string level0Type, string level0Name, string level1Type, string level1Name, string level2Type, string level2Name) {
 		StringBuilder sb = new StringBuilder("exec sp_getextendedproperty ");
-		sb.Append(propName).Append(GetBaseSearchQuery(level0Type, level0Name, level1Type, level1Name, level2Type, level2Name));
+		sb.Append(propName).Append(GetPropertyArguments(level0Type, level0Name, level1Type, level1Name, level2Type, level2Name));
 		return sb.ToString();
 	}
 	
@@ -190,19 +190,19 @@ internal abstract partial class SqlDialect {
 	}
 	
 	public virtual string RenderBatchQuery(SqlCmdBatch builder) {
-		return BuildQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193719), builder.AddPrefixWithAt(StringTable.gm(-427193887)));
+		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193719), builder.AddPrefixWithAt(StringTable.gm(-427193887)));
 	}
 	
 	public virtual string RenderBatchValueQuery(SqlCmdBatch builder) {
-		return BuildValueQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193719), StringTable.gm(-427173244));
+		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193719), StringTable.gm(-427173244));
 	}
 	
 	public virtual string RenderBatchParent(SqlCmdBatch builder) {
-		return BuildQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), StringTable.gm(-427173269), StringTable.gm(-427193719), StringTable.gm(-427173244), StringTable.gm(-427195342), StringTable.gm(-427173255));
+		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), StringTable.gm(-427173269), StringTable.gm(-427193719), StringTable.gm(-427173244), StringTable.gm(-427195342), StringTable.gm(-427173255));
 	}
 	
 	public virtual string RenderBatchFull(SqlCmdBatch builder) {
-		return BuildValueQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193719), StringTable.gm(-427173244), StringTable.gm(-427195342), StringTable.gm(-427173255));
+		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193719), StringTable.gm(-427173244), StringTable.gm(-427195342), StringTable.gm(-427173255));
 	}
 	
 	public virtual string RenderBatchPrefix(SqlCmdBatch builder) {
@@ -238,19 +238,19 @@ internal abstract partial class SqlDialect {
 	}
 	
 	public virtual string RenderBatchAlias(SqlCmdBatch builder) {
-		return BuildQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193723), builder.AddPrefixWithAt(StringTable.gm(-427193024)));
+		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193723), builder.AddPrefixWithAt(StringTable.gm(-427193024)));
 	}
 	
 	public virtual string RenderBatchAliasType(SqlCmdBatch builder) {
-		return BuildValueQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193723), StringTable.gm(-427172779));
+		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193723), StringTable.gm(-427172779));
 	}
 	
 	public virtual string RenderBatchAliasPair(SqlCmdBatch builder) {
-		return BuildQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), StringTable.gm(-427173269), StringTable.gm(-427193723), StringTable.gm(-427172779), StringTable.gm(-427195342), StringTable.gm(-427173255));
+		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), StringTable.gm(-427173269), StringTable.gm(-427193723), StringTable.gm(-427172779), StringTable.gm(-427195342), StringTable.gm(-427173255));
 	}
 	
 	public virtual string RenderBatchAliasFull(SqlCmdBatch builder) {
-		return BuildValueQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193723), StringTable.gm(-427172779), StringTable.gm(-427195342), StringTable.gm(-427173255));
+		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193723), StringTable.gm(-427172779), StringTable.gm(-427195342), StringTable.gm(-427173255));
 	}
 	
 	public virtual string RenderBatchAliasBody(SqlCmdBatch builder) {
@@ -274,11 +274,11 @@ internal abstract partial class SqlDialect {
 	}
 	
 	public virtual string RenderBatchKey(SqlCmdBatch builder) {
-		return BuildQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193627), builder.AddPrefixWithAt(StringTable.gm(-427192495)));
+		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193627), builder.AddPrefixWithAt(StringTable.gm(-427192495)));
 	}
 	
 	public virtual string RenderBatchKeyName(SqlCmdBatch builder) {
-		return BuildValueQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193627), StringTable.gm(-427171110));
+		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193627), StringTable.gm(-427171110));
 	}
 	
 	public virtual string FormatBatchKey(SqlCmdBatch builder) {
@@ -286,11 +286,11 @@ internal abstract partial class SqlDialect {
 	}
 	
 	public virtual string RenderBatchKeyType(SqlCmdBatch builder) {
-		return BuildQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), StringTable.gm(-427173269), StringTable.gm(-427193627), StringTable.gm(-427171110), StringTable.gm(-427192511), StringTable.gm(-427171612));
+		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), StringTable.gm(-427173269), StringTable.gm(-427193627), StringTable.gm(-427171110), StringTable.gm(-427192511), StringTable.gm(-427171612));
 	}
 	
 	public virtual string RenderBatchKeyFull(SqlCmdBatch builder) {
-		return BuildValueQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193627), StringTable.gm(-427171110), StringTable.gm(-427192511), StringTable.gm(-427171612));
+		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193627), StringTable.gm(-427171110), StringTable.gm(-427192511), StringTable.gm(-427171612));
 	}
 	
 	public virtual string RenderSearchBody(SearchType sType, SqlCmdBatch builder) {
@@ -310,7 +310,7 @@ internal abstract partial class SqlDialect {
 	}
 	
 	public virtual string RenderBatchDefault(SqlCmdBatch builder) {
-		return BuildQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193580), builder.AddPrefixWithAt(StringTable.gm(-427193899)));
+		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193580), builder.AddPrefixWithAt(StringTable.gm(-427193899)));
 	}
 	
 	public virtual string FormatBatchDefault(SqlCmdBatch builder) {

@@ -41,7 +41,7 @@ internal abstract partial class SqlDialect
 	/// The names of the extended properties that the description searches read: the current one.
 	/// </summary>
 	public virtual string GetDescriptionPropertyNames() {
-		return GetDelimiter();
+		return GetExtendedPropertyName();
 	}
 
 	private static string ObjectId(string schema, string name) {

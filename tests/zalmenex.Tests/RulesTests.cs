@@ -39,10 +39,10 @@ namespace zalmenex.Tests
             // The dialect is internal to the site; it is built here by its name, as DAL builds it.
             System.Type dialect = typeof(DAL).Assembly.GetType("SqlScriptBuilder");
             object builder = System.Activator.CreateInstance(dialect);
-            string read = (string)dialect.GetMethod("BuildQuery", new[] { typeof(string), typeof(string), typeof(string) })
+            string read = (string)dialect.GetMethod("GetExtendedPropertyQuery", new[] { typeof(string), typeof(string), typeof(string) })
                 .Invoke(builder, new object[] { "@PropertyName", "SCHEMA", "@L0Name" });
             Assert.Equal(read.Count(c => c == '('), read.Count(c => c == ')'));
-            string write = (string)dialect.GetMethod("BuildValueQuery", new[] { typeof(string), typeof(string) })
+            string write = (string)dialect.GetMethod("SetExtendedPropertyQuery", new[] { typeof(string), typeof(string) })
                 .Invoke(builder, new object[] { "@PropertyName", "@PropertyValue" });
             Assert.Matches(@"(?is)\bcase\b.*\bend$", write);
         }

@@ -24,7 +24,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       // A null or empty name keeps whatever extended property the dialect starts with.
       if (!string.IsNullOrEmpty(extendedPropertyName))
-        GetScriptProvider().SetDelimiter(extendedPropertyName);
+        GetScriptProvider().SetExtendedPropertyName(extendedPropertyName);
     }
 
     /// <summary>
@@ -386,14 +386,14 @@ namespace zalmenex.Models.DataAccessLayer
     }
 
     /// <summary>
-    /// Exposes the dialect's GetDelimiter value. The same value is bound as a parameter in
-    /// GetFunctionInfo and in several search queries below.
+    /// Exposes the dialect's GetExtendedPropertyName value. The same value is bound as a parameter
+    /// in GetFunctionInfo and in several search queries below.
     /// </summary>
     public string CurrentExtendedproperty
     {
       get
       {
-        return GetScriptProvider().GetDelimiter();
+        return GetScriptProvider().GetExtendedPropertyName();
       }
     }
 
@@ -408,7 +408,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().RenderName(SqlDialect.SQL_VALUE_GETTER);
+      cmd.CommandText = GetScriptProvider().GetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER);
       cmd.Parameters.Add(new SqlParameter(SqlDialect.SQL_PROPERTYNAME, propertyName));
 
       SqlDataReader rdr = cmd.ExecuteReader();
@@ -433,7 +433,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER);
+      cmd.CommandText = GetScriptProvider().SetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER);
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_PROPERTYNAME, propertyName),
           new SqlParameter(SqlDialect.SQL_PROPERTYVALUE, value) });
       cmd.ExecuteNonQuery();
@@ -448,7 +448,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER);
+      cmd.CommandText = GetScriptProvider().DeleteExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER);
 
       cmd.Parameters.Add(new SqlParameter(SqlDialect.SQL_PROPERTYNAME, propertyName));
 
@@ -468,7 +468,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
+      cmd.CommandText = GetScriptProvider().GetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
           SqlDialect.SQL_L0NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -495,7 +495,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER, L0Type,
+      cmd.CommandText = GetScriptProvider().SetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER, L0Type,
           SqlDialect.SQL_L0NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -514,7 +514,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
+      cmd.CommandText = GetScriptProvider().DeleteExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type,
           SqlDialect.SQL_L0NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -536,7 +536,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().GetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -565,7 +565,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
+      cmd.CommandText = GetScriptProvider().SetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
           L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER);
 
@@ -587,7 +587,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().DeleteExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -610,7 +610,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().GetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER, L2Type, SqlDialect.SQL_L2NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -636,7 +636,7 @@ namespace zalmenex.Models.DataAccessLayer
 
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildValueQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
+      cmd.CommandText = GetScriptProvider().SetExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, SqlDialect.SQL_VALUE_SETTER,
           L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER, L2Type, SqlDialect.SQL_L2NAME_GETTER);
 
@@ -658,7 +658,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       SqlCommand cmd = GetConnection().CreateCommand();
 
-      cmd.CommandText = GetScriptProvider().BuildLevelQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
+      cmd.CommandText = GetScriptProvider().DeleteExtendedPropertyQuery(SqlDialect.SQL_VALUE_GETTER, L0Type, SqlDialect.SQL_L0NAME_GETTER,
           L1Type, SqlDialect.SQL_L1NAME_GETTER, L2Type, SqlDialect.SQL_L2NAME_GETTER);
 
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SqlDialect.SQL_L0NAME, L0Name),
@@ -725,7 +725,7 @@ namespace zalmenex.Models.DataAccessLayer
       cmd.Parameters.Add(ST_OBJECT_NAME, SqlDbType.NVarChar);
       cmd.Parameters[ST_OBJECT_NAME].Value = functionName;
       cmd.Parameters.Add("@Extendedproperty", SqlDbType.NVarChar);
-      cmd.Parameters["@Extendedproperty"].Value = repository_.GetDelimiter();
+      cmd.Parameters["@Extendedproperty"].Value = repository_.GetExtendedPropertyName();
 
       return cmd.ExecuteReader();
     }
@@ -763,15 +763,15 @@ namespace zalmenex.Models.DataAccessLayer
 
     /// <summary>
     /// The reader is left open for the caller. Here and in the other table and view searches, the
-    /// dialect's GetDelimiter value is bound to the ST_USER_NAME parameter alongside the search
-    /// string.
+    /// dialect's GetExtendedPropertyName value is bound to the ST_USER_NAME parameter alongside the
+    /// search string.
     /// </summary>
     public SqlDataReader GetSearchTableNames(SearchType st, string searchString, SqlCmdBatch batch = null)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
       cmd.CommandText = GetScriptProvider().RenderSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(batch.AddPrefix(SS_SEARCH_STRING), searchString),
-                                                    new SqlParameter(batch.AddPrefix(ST_USER_NAME), GetScriptProvider().GetDelimiter())});
+                                                    new SqlParameter(batch.AddPrefix(ST_USER_NAME), GetScriptProvider().GetExtendedPropertyName())});
 
       return cmd.ExecuteReader();
     }
@@ -781,7 +781,7 @@ namespace zalmenex.Models.DataAccessLayer
       SqlCommand cmd = GetConnection().CreateCommand();
       cmd.CommandText = GetScriptProvider().RenderSearchParent(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
-                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetDelimiter())});
+                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
       return cmd.ExecuteReader();
     }
@@ -791,7 +791,7 @@ namespace zalmenex.Models.DataAccessLayer
       SqlCommand cmd = GetConnection().CreateCommand();
       cmd.CommandText = GetScriptProvider().FormatSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
-                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetDelimiter())});
+                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
       return cmd.ExecuteReader();
     }
@@ -801,7 +801,7 @@ namespace zalmenex.Models.DataAccessLayer
       SqlCommand cmd = GetConnection().CreateCommand();
       cmd.CommandText = GetScriptProvider().RenderSearchFull(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
-                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetDelimiter())});
+                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
       return cmd.ExecuteReader();
     }
@@ -811,7 +811,7 @@ namespace zalmenex.Models.DataAccessLayer
       SqlCommand cmd = GetConnection().CreateCommand();
       cmd.CommandText = GetScriptProvider().RenderSearchPrefix(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SS_SEARCH_STRING, searchString),
-                                                   new SqlParameter(ST_USER_NAME, GetScriptProvider().GetDelimiter())});
+                                                   new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
       return cmd.ExecuteReader();
     }
@@ -821,7 +821,7 @@ namespace zalmenex.Models.DataAccessLayer
       SqlCommand cmd = GetConnection().CreateCommand();
       cmd.CommandText = GetScriptProvider().RenderSearchPair(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
-                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetDelimiter()) });
+                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName()) });
 
       return cmd.ExecuteReader();
     }

@@ -132,7 +132,7 @@ namespace zalmenex.Models.DataAccessLayer
 
 			string userDescription = "";
 			if (Request.Params["Compare"] != "true")
-				description = LinkBuilder.CreateEditPropertyLink(dal.GetScriptProvider().GetDelimiter(), dal.GetScriptProvider().GetSchemaType(), FkSchema, Parent.GetTypeName(),
+				description = LinkBuilder.CreateEditPropertyLink(dal.GetScriptProvider().GetExtendedPropertyName(), dal.GetScriptProvider().GetSchemaType(), FkSchema, Parent.GetTypeName(),
 					FkTable, MagicStrings.TYPE_FOREIGN_KEY, Name);
 
 

@@ -53,7 +53,7 @@ namespace zalmenex.Models.DataAccessLayer
 										{
 											new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA),SchemaName),
 											new SqlParameter(batch.AddPrefix(MagicStrings.NAME),Name),
-											new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetDelimiter()),
+											new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetExtendedPropertyName()),
 										},
 									delegate(SqlDataReader reader)
 									{
@@ -75,7 +75,7 @@ namespace zalmenex.Models.DataAccessLayer
 						{
 							new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA),SchemaName),
 							new SqlParameter(batch.AddPrefix(MagicStrings.NAME),Name),
-							new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetDelimiter()),							
+							new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetExtendedPropertyName()),							
 						},
 						LoadParametersFromReader);
 		}

@@ -29,7 +29,7 @@ namespace zalmenex.Models.DataAccessLayer
 						{
 							new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA),SchemaName),
 							new SqlParameter(batch.AddPrefix(MagicStrings.PROC),Name),
-							new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetDelimiter()),
+							new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetExtendedPropertyName()),
 						},
 						delegate(SqlDataReader reader)
 						{
@@ -52,7 +52,7 @@ namespace zalmenex.Models.DataAccessLayer
 									{
 										new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA),SchemaName),
 										new SqlParameter(batch.AddPrefix(MagicStrings.PROC),Name),
-										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetDelimiter()),
+										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetExtendedPropertyName()),
 									}, 
 									LoadParametersFromReader);
 		}

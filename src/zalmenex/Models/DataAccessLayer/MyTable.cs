@@ -113,7 +113,7 @@ namespace zalmenex.Models.DataAccessLayer
 						{
 							new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA),SchemaName),
 							new SqlParameter(batch.AddPrefix( MagicStrings.TABLE),Name),
-							new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetDelimiter()),
+							new SqlParameter(batch.AddPrefix(MagicStrings.ONAME),Dal.GetScriptProvider().GetExtendedPropertyName()),
 						},
 						LoadDescription);
 		}
@@ -126,7 +126,7 @@ namespace zalmenex.Models.DataAccessLayer
 									{
 										new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA), SchemaName),
 										new SqlParameter(batch.AddPrefix(MagicStrings.TABLE), Name),
-										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetDelimiter()),
+										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetExtendedPropertyName()),
 									},
 						   QueueLoadTableColumns);
 		}
@@ -139,7 +139,7 @@ namespace zalmenex.Models.DataAccessLayer
 									{
 										new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA), SchemaName),
 										new SqlParameter(batch.AddPrefix(MagicStrings.TABLE), Name),
-										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetDelimiter()),
+										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetExtendedPropertyName()),
 									},
 						   LoadForeignKeys);
 		}
@@ -165,7 +165,7 @@ namespace zalmenex.Models.DataAccessLayer
 									{
 										new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA), SchemaName),
 										new SqlParameter(batch.AddPrefix(MagicStrings.TABLE), Name),
-										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetDelimiter()),
+										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetExtendedPropertyName()),
 									},
 						   LoadTriggers);
 		}
@@ -178,7 +178,7 @@ namespace zalmenex.Models.DataAccessLayer
 									{
 										new SqlParameter(batch.AddPrefix(MagicStrings.SCHEMA), SchemaName),
 										new SqlParameter(batch.AddPrefix(MagicStrings.TABLE), Name),
-										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetDelimiter()),
+										new SqlParameter(batch.AddPrefix(MagicStrings.ONAME), Dal.GetScriptProvider().GetExtendedPropertyName()),
 									},
 						   LoadCheckConstraints);
 		}

@@ -36,7 +36,7 @@ namespace zalmenex.Models.DataAccessLayer
             string editLink = string.Empty;
             // Edit links are left out of xhtml output.
             if (AppContext.RenderMode != "xhtml")
-                editLink = LinkBuilder.CreateEditPropertyLink(dal.GetScriptProvider().GetDelimiter(), dal.GetScriptProvider().GetSchemaType(), table.SchemaName, "table", table.Name, "column", Name);
+                editLink = LinkBuilder.CreateEditPropertyLink(dal.GetScriptProvider().GetExtendedPropertyName(), dal.GetScriptProvider().GetSchemaType(), table.SchemaName, "table", table.Name, "column", Name);
             string computedColumn = string.Empty;
             if (ComputedColumnDefinition != null)
                 computedColumn = "<br/>[computed]= " + AppContext.tsqlFormatter.FormatCode(ComputedColumnDefinition);

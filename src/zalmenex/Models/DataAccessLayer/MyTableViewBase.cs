@@ -42,7 +42,7 @@ namespace zalmenex.Models.DataAccessLayer
             batch.AddQuery(sql, new[] {
                                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@object"), Name),
-                                new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetDelimiter()) },
+                                new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetExtendedPropertyName()) },
                                 OnIndexesRead);
         }
 

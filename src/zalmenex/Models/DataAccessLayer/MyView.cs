@@ -50,7 +50,7 @@ namespace zalmenex.Models.DataAccessLayer
             batch.AddQuery(sql, new[] {
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@view"), Name),
-                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetDelimiter()) },
+                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetExtendedPropertyName()) },
                     OnViewDescriptionRead);
                 
         }
@@ -61,7 +61,7 @@ namespace zalmenex.Models.DataAccessLayer
             batch.AddQuery(sql, new[] {
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@view"), Name),
-                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetDelimiter()) },
+                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetExtendedPropertyName()) },
                     OnColumnsRead);
         }
         #endregion

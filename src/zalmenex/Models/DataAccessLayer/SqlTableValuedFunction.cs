@@ -33,7 +33,7 @@ namespace zalmenex.Models.DataAccessLayer
             batch.AddQuery(sql, new[] {
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@function"), Name),
-                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetDelimiter()) },
+                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetExtendedPropertyName()) },
                     OnParameterDescriptionRead);
         }
 
@@ -43,7 +43,7 @@ namespace zalmenex.Models.DataAccessLayer
             batch.AddQuery(sql, new[] {
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@function"), Name),
-                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetDelimiter()) },
+                    new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@connection"), Dal.GetScriptProvider().GetExtendedPropertyName()) },
                     OnColumnsRead);
         }
 

@@ -207,7 +207,7 @@ namespace zalmenex.Models.DataAccessLayer
             var ds = Dal.GetScriptProvider();
             string editLink = string.Empty;
             if (AppContext.RenderMode != "xhtml")
-                editLink = LinkBuilder.CreateEditPropertyLink(ds.GetDelimiter(), ds.GetSchemaType(), this.SchemaName, GetTypeName(), Name, null, null);
+                editLink = LinkBuilder.CreateEditPropertyLink(ds.GetExtendedPropertyName(), ds.GetSchemaType(), this.SchemaName, GetTypeName(), Name, null, null);
             // Description is loaded lazily here and may trigger a query.
             return editLink + Formatter.ParseComment(Description);
         }

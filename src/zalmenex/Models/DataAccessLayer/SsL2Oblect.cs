@@ -26,7 +26,7 @@ namespace zalmenex.Models.DataAccessLayer
             var ds = Parent.Dal.GetScriptProvider();
             string editLink = string.Empty;
             if (AppContext.RenderMode != "xhtml")
-                editLink = LinkBuilder.CreateEditPropertyLink(ds.GetDelimiter(), ds.GetSchemaType(), Parent.SchemaName, Parent.GetTypeName(), Parent.Name, GetTypeName(), Name);
+                editLink = LinkBuilder.CreateEditPropertyLink(ds.GetExtendedPropertyName(), ds.GetSchemaType(), Parent.SchemaName, Parent.GetTypeName(), Parent.Name, GetTypeName(), Name);
             return editLink + Formatter.ParseComment(Description);
         }
     }
