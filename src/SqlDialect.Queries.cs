@@ -70,7 +70,7 @@ internal abstract partial class SqlDialect {
 		return StringTable.gm(-427184081);
 	}
 
-	public virtual string GetParentName() {
+	public virtual string GetExtendedPropertyNamesQuery() {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
@@ -173,19 +173,19 @@ internal abstract partial class SqlDialect {
 		return sb.ToString();
 	}
 	
-	public virtual string GetIdentifierPrefix() {
+	public virtual string GetTablesListQuery() {
 		return StringTable.gm(-427174770);
 	}
 	
-	public virtual string GetCommandSuffix() {
+	public virtual string GetViewsListQuery() {
 		return StringTable.gm(-427174906);
 	}
 	
-	public virtual string GetBatchSeparator() {
+	public virtual string GetStoredProceduresListQuery() {
 		return StringTable.gm(-427172958);
 	}
 	
-	public virtual string GetCommentStart() {
+	public virtual string GetFunctionsListQuery() {
 		return StringTable.gm(-427173082);
 	}
 	
@@ -205,7 +205,7 @@ internal abstract partial class SqlDialect {
 		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193719), StringTable.gm(-427173244), StringTable.gm(-427195342), StringTable.gm(-427173255));
 	}
 	
-	public virtual string RenderBatchPrefix(SqlCmdBatch builder) {
+	public virtual string GetTableColumnsQuery(SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
@@ -217,7 +217,7 @@ internal abstract partial class SqlDialect {
 		return string.Format(StringTable.gm(-427171873), builder.AddPrefixWithAt(StringTable.gm(-427193887)), builder.AddPrefixWithAt(StringTable.gm(-427195361)));
 	}
 	
-	public abstract string RenderBatchSuffix(SqlCmdBatch builder);
+	public abstract string GetIndexesQuery(SqlCmdBatch builder);
 	
 	public abstract string RenderBatchBody(SqlCmdBatch builder);
 	
@@ -237,7 +237,7 @@ internal abstract partial class SqlDialect {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderBatchAlias(SqlCmdBatch builder) {
+	public virtual string GetViewDescriptionQuery(SqlCmdBatch builder) {
 		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193723), builder.AddPrefixWithAt(StringTable.gm(-427193024)));
 	}
 	
@@ -309,19 +309,19 @@ internal abstract partial class SqlDialect {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderBatchDefault(SqlCmdBatch builder) {
+	public virtual string GetTableFunctionDescriptionQuery(SqlCmdBatch builder) {
 		return GetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), StringTable.gm(-427193580), builder.AddPrefixWithAt(StringTable.gm(-427193899)));
 	}
 	
-	public virtual string FormatBatchDefault(SqlCmdBatch builder) {
+	public virtual string GetFunctionInfoQuery(SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427170012), builder.AddPrefixWithAt(StringTable.gm(-427195361)), builder.AddPrefixWithAt(StringTable.gm(-427193899)));
 	}
 	
-	public virtual string RenderBatchDefaultBody(SqlCmdBatch builder) {
+	public virtual string GetTableFunctionColumnsQuery(SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string FormatBatchDefaultPair(SqlCmdBatch builder) {
+	public virtual string GetFunctionParametersQuery(SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427170290), builder.AddPrefixWithAt("PropertyName"), GetSchemaType(), builder.AddPrefixWithAt(StringTable.gm(-427195361)), builder.AddPrefixWithAt(StringTable.gm(-427193899)));
 	}
 	
@@ -368,15 +368,15 @@ internal abstract partial class SqlDialect {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderBatchTerm(SqlCmdBatch builder) {
+	public virtual string GetDependsOnObjectsQuery(SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderBatchTermPair(SqlCmdBatch builder) {
+	public virtual string GetReferencedByObjectsQuery(SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public abstract string RenderBatchTermFull(SqlCmdBatch builder);
+	public abstract string GetObjectDefinitionQuery(SqlCmdBatch builder);
 }
 
 internal sealed class ServerDatabase<T0, T1> {

@@ -30,12 +30,12 @@ internal sealed class SqlScriptBuilder : SqlDialect
 		return "@TableName";
 	}
 
-	public override string GetParentName()
+	public override string GetExtendedPropertyNamesQuery()
 	{
 		return "DB_NAME()";
 	}
 
-	public override string GetCommentStart()
+	public override string GetFunctionsListQuery()
 	{
 		return "[TABLES].[NAME]";
 	}
@@ -124,7 +124,7 @@ end;
 	/// With an empty format string, string.Format returns an empty string whatever the arguments.
 	/// The arguments are still evaluated.
 	/// </summary>
-	public override string RenderBatchPrefix(SqlCmdBatch s = null)
+	public override string GetTableColumnsQuery(SqlCmdBatch s = null)
 	{
 		return string.Format("",
 		SqlCmdBatchExtenstions.AddPrefixWithAt(s, "DATABASE_NAME"),
@@ -138,7 +138,7 @@ end;
 	/// columns, and {3} is the source table. Each column is cast to VARCHAR(255), so all three view
 	/// columns share one type.
 	/// </summary>
-	public override string RenderBatchSuffix(SqlCmdBatch s = null)
+	public override string GetIndexesQuery(SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 -- 重複キー存在するビュー定義はSQL Serverでは許されないので、
@@ -347,7 +347,7 @@ ORDER BY [searchText]
 	/// The doubled braces come out as the literal text "{ AS }". The format arguments fill the
 	/// column ({0}), the int value ({1}) and an extra condition ({2}).
 	/// </summary>
-	public override string RenderBatchDefaultBody(SqlCmdBatch s = null)
+	public override string GetTableFunctionColumnsQuery(SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 SELECT 3 as [SearchRank], tableList.[SchemaName], tableList.[TableName],
@@ -401,8 +401,8 @@ ORDER BY [searchText]
 	}
 
 	/// <summary>
-	/// The result ends in "ORDER BY ", so the caller must append the sort terms, such as those from
-	/// RenderBatchTerm. Single braces are fine here because this is not a format string.
+	/// The result ends in "ORDER BY ", so the caller must append the sort terms. Single braces are
+	/// fine here because this is not a format string.
 	/// </summary>
 	public override string RenderSearchKeyFormat(SearchType searchType, SqlCmdBatch s = null)
 	{
@@ -422,7 +422,7 @@ SELECT 6 as [SearchRank], [SchemaName], [TableName]
 	/// These are the sort terms with the schema ascending first. The trailing table column has no
 	/// direction, so the SQL default applies.
 	/// </summary>
-	public override string RenderBatchTerm(SqlCmdBatch s = null)
+	public override string GetDependsOnObjectsQuery(SqlCmdBatch s = null)
 	{
 		return @"
 tableList.[" + SqlCmdBatchExtenstions.AddPrefixWithAt(s, "SchemaName") + @"] ASC,
@@ -430,7 +430,7 @@ tableList.[" + SqlCmdBatchExtenstions.AddPrefixWithAt(s, "TableName") + @"]
 ";
 	}
 
-	public override string RenderBatchTermPair(SqlCmdBatch s = null)
+	public override string GetReferencedByObjectsQuery(SqlCmdBatch s = null)
 	{
 		return @"
 SELECT -- top 1
@@ -444,7 +444,7 @@ SELECT -- top 1
 	/// The leading full-width space and the trailing comma are part of the fragment. The caller
 	/// joins it into a list.
 	/// </summary>
-	public override string RenderBatchTermFull(SqlCmdBatch s = null)
+	public override string GetObjectDefinitionQuery(SqlCmdBatch s = null)
 	{
 		return "　 (select [Dummy] FROM (select '" + SqlCmdBatchExtenstions.AddPrefixWithAt(s, "TableName") + "' as [Dummy]) as Dummy),";
 	}

@@ -5,7 +5,7 @@ using zalmenex.Models.Search;
 
 /// <summary>
 /// This is the other dialect. It has the same members, but the search queries sort differently and
-/// the term fragments close a derived table.
+/// the dependency query closes a derived table.
 /// </summary>
 internal sealed class SqlStatementBuilder : SqlDialect
 {
@@ -26,31 +26,30 @@ internal sealed class SqlStatementBuilder : SqlDialect
 		return "@TableName";
 	}
 
-	public override string GetParentName()
+	public override string GetExtendedPropertyNamesQuery()
 	{
 		return "DB_NAME()";
 	}
 
 	/// <summary>
-	/// Empty strings mean this dialect adds no identifier prefix, no command suffix and no batch
-	/// separator.
+	/// This dialect's list queries for tables, views and stored procedures are empty.
 	/// </summary>
-	public override string GetIdentifierPrefix()
+	public override string GetTablesListQuery()
 	{
 		return "";
 	}
 
-	public override string GetCommandSuffix()
+	public override string GetViewsListQuery()
 	{
 		return "";
 	}
 
-	public override string GetBatchSeparator()
+	public override string GetStoredProceduresListQuery()
 	{
 		return "";
 	}
 
-	public override string GetCommentStart()
+	public override string GetFunctionsListQuery()
 	{
 		return "[TABLES].[NAME]";
 	}
@@ -58,7 +57,7 @@ internal sealed class SqlStatementBuilder : SqlDialect
 	/// <summary>
 	/// With an empty format string, the result is always empty.
 	/// </summary>
-	public override string RenderBatchPrefix(SqlCmdBatch s = null)
+	public override string GetTableColumnsQuery(SqlCmdBatch s = null)
 	{
 		return string.Format("",
 		SqlCmdBatchExtenstions.AddPrefixWithAt(s, "DATABASE_NAME"),
@@ -67,7 +66,7 @@ internal sealed class SqlStatementBuilder : SqlDialect
 		SqlCmdBatchExtenstions.AddPrefixWithAt(s, "tbl_table"));
 	}
 
-	public override string RenderBatchSuffix(SqlCmdBatch s = null)
+	public override string GetIndexesQuery(SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 -- 重複キー存在するビュー定義はSQL Serverでは許されないので、
@@ -255,7 +254,7 @@ ORDER BY tableList.[Seeks] DESC
 ";
 	}
 
-	public override string RenderBatchDefaultBody(SqlCmdBatch s = null)
+	public override string GetTableFunctionColumnsQuery(SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 SELECT 3 as [SearchRank], tableList.[SchemaName], tableList.[TableName],
@@ -326,7 +325,7 @@ SELECT 6 as [SearchRank], [SchemaName], [TableName]
 	/// <summary>
 	/// The text ends in UNION ALL, so another SELECT with the same four columns must follow it.
 	/// </summary>
-	public override string RenderBatchTermPair(SqlCmdBatch s = null)
+	public override string GetReferencedByObjectsQuery(SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 SELECT -- top 1
@@ -345,7 +344,7 @@ SELECT -- top 1
 	/// The closing parenthesis and "{ AS } RANK" end a derived table that an earlier fragment
 	/// opened. Only {0} is written out, so the table name argument has no effect.
 	/// </summary>
-	public override string RenderBatchTerm(SqlCmdBatch s = null)
+	public override string GetDependsOnObjectsQuery(SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 tableList.[{0}] ASC
@@ -358,7 +357,7 @@ tableList.[{0}] ASC
 	/// <summary>
 	/// There is no default for s here, so callers must pass the batch explicitly.
 	/// </summary>
-	public override string RenderBatchTermFull(SqlCmdBatch s)
+	public override string GetObjectDefinitionQuery(SqlCmdBatch s)
 	{
 		return "　 (select [Dummy] FROM (select '" + SqlCmdBatchExtenstions.AddPrefixWithAt(s, "TableName") + "' as [Dummy]) as Dummy),";
 	}

@@ -307,7 +307,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().GetIdentifierPrefix();
+      cmd.CommandText = GetScriptProvider().GetTablesListQuery();
       SqlDataReader rdr = cmd.ExecuteReader();
       while (rdr.Read())
         list.Add(new KeyValuePair<string, string>(rdr.GetString(0), rdr.GetString(1)));
@@ -321,7 +321,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().GetCommandSuffix();
+      cmd.CommandText = GetScriptProvider().GetViewsListQuery();
       SqlDataReader rdr = cmd.ExecuteReader();
       while (rdr.Read())
         list.Add(new KeyValuePair<string, string>(rdr.GetString(0), rdr.GetString(1)));
@@ -335,7 +335,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().GetBatchSeparator();
+      cmd.CommandText = GetScriptProvider().GetStoredProceduresListQuery();
       SqlDataReader rdr = cmd.ExecuteReader();
       while (rdr.Read())
         list.Add(new KeyValuePair<string, string>(rdr.GetString(0), rdr.GetString(1)));
@@ -349,7 +349,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().GetCommentStart();
+      cmd.CommandText = GetScriptProvider().GetFunctionsListQuery();
       SqlDataReader rdr = cmd.ExecuteReader();
       while (rdr.Read())
         list.Add(new KeyValuePair<string, string>(rdr.GetString(0), rdr.GetString(1)));
@@ -368,7 +368,7 @@ namespace zalmenex.Models.DataAccessLayer
         GetConnection().Open();
 
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().GetParentName();
+      cmd.CommandText = GetScriptProvider().GetExtendedPropertyNamesQuery();
 
       return cmd.ExecuteReader();
     }
@@ -678,7 +678,7 @@ namespace zalmenex.Models.DataAccessLayer
     {
       SqlCmdBatch batch = null;
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderBatchPrefix(null);
+      cmd.CommandText = GetScriptProvider().GetTableColumnsQuery(null);
       cmd.Parameters.Add(batch.AddPrefix(ST_SCHEMA_NAME), SqlDbType.NVarChar);
       cmd.Parameters[batch.AddPrefix(ST_SCHEMA_NAME)].Value = schemaName;
       cmd.Parameters.Add(batch.AddPrefix(ST_TABLE_NAME), SqlDbType.NVarChar);
@@ -690,7 +690,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader getFunctionParametersReader(string schemaName, string functionName)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().FormatBatchDefaultPair(null);
+      cmd.CommandText = GetScriptProvider().GetFunctionParametersQuery(null);
 
       cmd.Parameters.Add("@schemaName", SqlDbType.NVarChar);
       cmd.Parameters["@schemaName"].Value = schemaName;
@@ -703,7 +703,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetTableFunctionColumns(string schemaName, string functionName)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderBatchDefaultBody(null);
+      cmd.CommandText = GetScriptProvider().GetTableFunctionColumnsQuery(null);
       cmd.Parameters.Add(ST_SCHEMA_NAME, SqlDbType.NVarChar);
       cmd.Parameters[ST_SCHEMA_NAME].Value = schemaName;
       cmd.Parameters.Add(ST_OBJECT_NAME, SqlDbType.NVarChar);
@@ -719,7 +719,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetFunctionInfo(string schemaName, string functionName)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().FormatBatchDefault(null);
+      cmd.CommandText = GetScriptProvider().GetFunctionInfoQuery(null);
       cmd.Parameters.Add(ST_SCHEMA_NAME, SqlDbType.NVarChar);
       cmd.Parameters[ST_SCHEMA_NAME].Value = schemaName;
       cmd.Parameters.Add(ST_OBJECT_NAME, SqlDbType.NVarChar);

@@ -38,7 +38,7 @@ namespace zalmenex.Models.DataAccessLayer
         /// </summary>
         private void QueueIndexes(SqlCmdBatch batch)
         {
-            var sql = this.Dal.GetScriptProvider().RenderBatchSuffix(batch);
+            var sql = this.Dal.GetScriptProvider().GetIndexesQuery(batch);
             batch.AddQuery(sql, new[] {
                                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@object"), Name),

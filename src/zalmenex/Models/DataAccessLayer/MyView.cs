@@ -46,7 +46,7 @@ namespace zalmenex.Models.DataAccessLayer
         /// </summary>
         protected override void QueueDescriptionRead(SqlCmdBatch batch)
         {
-            string sql = this.Dal.GetScriptProvider().RenderBatchAlias(batch);
+            string sql = this.Dal.GetScriptProvider().GetViewDescriptionQuery(batch);
             batch.AddQuery(sql, new[] {
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@view"), Name),

@@ -29,7 +29,7 @@ namespace zalmenex.Models.DataAccessLayer
         /// </summary>
         protected override void QueueDescriptionRead(SqlCmdBatch batch)
         {
-            string sql = this.Dal.GetScriptProvider().RenderBatchDefault(batch);
+            string sql = this.Dal.GetScriptProvider().GetTableFunctionDescriptionQuery(batch);
             batch.AddQuery(sql, new[] {
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@function"), Name),
@@ -39,7 +39,7 @@ namespace zalmenex.Models.DataAccessLayer
 
         private void QueueColumnsRead(SqlCmdBatch batch)
         {
-            string sql = this.Dal.GetScriptProvider().RenderBatchDefaultBody(batch);
+            string sql = this.Dal.GetScriptProvider().GetTableFunctionColumnsQuery(batch);
             batch.AddQuery(sql, new[] {
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                     new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@function"), Name),

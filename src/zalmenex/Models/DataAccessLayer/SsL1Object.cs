@@ -138,7 +138,7 @@ namespace zalmenex.Models.DataAccessLayer
         private void QueueSearchFK(SqlCmdBatch batch)
         {
             // retrieve all FK's
-            string sql = this.Dal.GetScriptProvider().RenderBatchTermPair(batch);
+            string sql = this.Dal.GetScriptProvider().GetReferencedByObjectsQuery(batch);
             batch.AddQuery(sql, new[] {
                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@table"), Name) },
@@ -147,7 +147,7 @@ namespace zalmenex.Models.DataAccessLayer
 
         private void QueueDependsOnObjects(SqlCmdBatch batch)
         {
-            string sql = this.Dal.GetScriptProvider().RenderBatchTerm(batch);
+            string sql = this.Dal.GetScriptProvider().GetDependsOnObjectsQuery(batch);
             batch.AddQuery(sql, new[] {
                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@schema"), SchemaName),
                 new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@object"), Name) },
@@ -158,7 +158,7 @@ namespace zalmenex.Models.DataAccessLayer
         {
             // Builds a bracketed two-part name, for example [dbo].[Orders].
             string dbName = "[" + SchemaName + "].[" + Name + "]";
-            string sql = Dal.GetScriptProvider().RenderBatchTermFull(batch);
+            string sql = Dal.GetScriptProvider().GetObjectDefinitionQuery(batch);
 
             batch.AddQuery(sql, new[] { new SqlParameter(SqlCmdBatchExtenstions.AddPrefix(batch, "@name"), dbName) }, OnObjectDefinitionRead);
         }
