@@ -221,19 +221,19 @@ internal abstract partial class SqlDialect {
 	
 	public abstract string RenderBatchBody(SqlCmdBatch builder);
 	
-	public virtual string RenderSearchQuery(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetTableNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427172386), DescribeSearch(sType, builder));
 	}
 	
-	public virtual string FormatSearchQuery(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetTableColumnNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427172573), DescribeSearch(sType, builder));
 	}
 	
-	public virtual string RenderSearchParent(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetTableCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderSearchFull(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetTableColumnCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
@@ -257,19 +257,19 @@ internal abstract partial class SqlDialect {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderSearchPrefix(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetViewNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427172827), DescribeSearch(sType, builder));
 	}
 	
-	public virtual string FormatSearchNames(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetViewColumnNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427170881), DescribeSearch(sType, builder));
 	}
 	
-	public virtual string RenderSearchPair(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetViewCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderSearchSuffix(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetViewColumnCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
@@ -293,19 +293,19 @@ internal abstract partial class SqlDialect {
 		return SetExtendedPropertyQuery(builder.AddPrefixWithAt("PropertyName"), StringTable.gm(-427173189), GetSchemaType(), StringTable.gm(-427173194), StringTable.gm(-427193627), StringTable.gm(-427171110), StringTable.gm(-427192511), StringTable.gm(-427171612));
 	}
 	
-	public virtual string RenderSearchBody(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetProcedureNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return StringTable.gm(-427171633) + DescribeSearch(sType, builder) + StringTable.gm(-427171775);
 	}
 	
-	public virtual string RenderSearchClause(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetProcedureParameterNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return StringTable.gm(-427171755) + DescribeSearch(sType, builder) + StringTable.gm(-427169951);
 	}
 	
-	public virtual string RenderSearchAlias(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetProcedureCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderSearchAliasType(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetProcedureParameterCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
@@ -344,27 +344,27 @@ internal abstract partial class SqlDialect {
 		}
 	}
 	
-	public virtual string RenderSearchAliasPair(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetSQLFunctionNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427168841), DescribeSearch(sType, builder));
 	}
 	
-	public virtual string RenderSearchAliasFull(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetSQLFunctionCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderSearchAliasBody(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetSQLFunctionParameterNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return StringTable.gm(-427168998) + DescribeSearch(sType, builder) + StringTable.gm(-427169951);
 	}
 	
-	public virtual string RenderSearchKey(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetSQLFunctionParameterCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	
-	public virtual string RenderSearchKeyName(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetSQLFunctionColumnNamesSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		return string.Format(StringTable.gm(-427169193), DescribeSearch(sType, builder));
 	}
 	
-	public virtual string RenderSearchKeyFormat(SearchType sType, SqlCmdBatch builder) {
+	public virtual string GetSQLFunctionColumnCommentsSearchQuery(SearchType sType, SqlCmdBatch builder) {
 		throw new Exception("Sorry! This feature is currently not available for any database object.");
 	}
 	

@@ -233,7 +233,7 @@ GO
 	/// This is only the tail of a CASE branch. The caller supplies the WHEN before it and the next
 	/// branch or END after it.
 	/// </summary>
-	public override string RenderSearchParent(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetTableCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 KEY_ALIAS_NAME = '{0}'
@@ -247,7 +247,7 @@ KEY_ALIAS_NAME = '{0}'
 	/// The rank is one above the highest SearchRank in the view. For example, a max of 6 gives 7.
 	/// When the view is empty, MAX is NULL and so is the sum.
 	/// </summary>
-	public override string RenderSearchFull(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetTableColumnCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
         return string.Format( @"
 => CASE
@@ -278,7 +278,7 @@ END;
 		SqlCmdBatchExtenstions.AddPrefixWithAt(s, "GetTableMaxTableIdx"));
 	}
 
-	public override string RenderSearchPair(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetViewCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 KEY_ALIAS_NAME = '{0}'
@@ -289,10 +289,10 @@ KEY_ALIAS_NAME = '{0}'
 	}
 
 	/// <summary>
-	/// This works like RenderSearchFull, except the offset is added to RANK.KEY_RANK rather than to
-	/// 1. The caller must therefore provide a RANK alias in scope.
+	/// This works like GetTableColumnCommentsSearchQuery, except the offset is added to
+	/// RANK.KEY_RANK rather than to 1. The caller must therefore provide a RANK alias in scope.
 	/// </summary>
-	public override string RenderSearchSuffix(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetViewColumnCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 => CASE
@@ -309,7 +309,7 @@ WHEN KEY_ALIAS_NAME = '{0}' -- 全文検索ストラテジー
 	/// The literal ranks 1 to 6 mark which query matched a row. The DescribeSearch text follows the
 	/// SearchType subquery directly, so it has to complete that condition.
 	/// </summary>
-	public override string RenderSearchAlias(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetProcedureCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return @"
 SELECT 1 as [SearchRank]
@@ -327,7 +327,7 @@ ORDER BY [searchText]
 ";
 	}
 
-	public override string RenderSearchAliasType(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetProcedureParameterCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return @"
 SELECT 2 as [SearchRank], tableList.[SchemaName], tableList.[TableName]
@@ -362,7 +362,7 @@ ORDER BY [SameColIndexCnt] DESC, [SearchRank]
 	SqlCmdBatchExtenstions.AddPrefixWithAt(s, "SearchSettingTableList"));
 	}
 
-	public override string RenderSearchAliasFull(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetSQLFunctionCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return @"
 SELECT 4 as [SearchRank]
@@ -380,7 +380,7 @@ ORDER BY [searchText]
 ";
 	}
 
-	public override string RenderSearchKey(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetSQLFunctionParameterCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return @"
 SELECT 5 as [SearchRank], [SchemaName], [TableName]
@@ -404,7 +404,7 @@ ORDER BY [searchText]
 	/// The result ends in "ORDER BY ", so the caller must append the sort terms. Single braces are
 	/// fine here because this is not a format string.
 	/// </summary>
-	public override string RenderSearchKeyFormat(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetSQLFunctionColumnCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return @"
 SELECT 6 as [SearchRank], [SchemaName], [TableName]

@@ -150,7 +150,7 @@ GO
 		);
 	}
 
-	public override string RenderSearchParent(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetTableCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 KEY_ALIAS_NAME = '{0}'
@@ -160,7 +160,7 @@ KEY_ALIAS_NAME = '{0}'
 		);
 	}
 
-	public override string RenderSearchFull(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetTableColumnCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
         return string.Format( @"
 => CASE
@@ -191,7 +191,7 @@ END;
 		SqlCmdBatchExtenstions.AddPrefixWithAt(s, "GetTableMaxTableIdx"));
 	}
 
-	public override string RenderSearchPair(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetViewCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 KEY_ALIAS_NAME = '{0}'
@@ -201,7 +201,7 @@ KEY_ALIAS_NAME = '{0}'
 		);
 	}
 
-	public override string RenderSearchSuffix(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetViewColumnCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 => CASE
@@ -218,7 +218,7 @@ WHEN KEY_ALIAS_NAME = '{0}' -- 全文検索ストラテジー
 	/// Rank 1 here sorts by [Use_ColCntByIndexes], which is a different key from the other
 	/// dialect's [searchText].
 	/// </summary>
-	public override string RenderSearchAlias(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetProcedureCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return @"
 SELECT 1 as [SearchRank]
@@ -238,7 +238,7 @@ AND ( SELECT [SearchType] FROM [dbo].[SearchSetting_view] ) "
 	/// The most-used tables come first, by [Seeks] descending. Rows with zero seeks are already
 	/// filtered out.
 	/// </summary>
-	public override string RenderSearchAliasType(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetProcedureParameterCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return @"
 SELECT 2 as [SearchRank], tableList.[SchemaName], tableList.[TableName]
@@ -272,7 +272,7 @@ ORDER BY [SameColIndexCnt] DESC, [SearchRank]
 	/// <summary>
 	/// Unlike the rank 1 query, this one has no ORDER BY, so row order is left to the server.
 	/// </summary>
-	public override string RenderSearchAliasFull(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetSQLFunctionCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 SELECT 4 as [SearchRank]
@@ -288,7 +288,7 @@ SELECT 4 as [SearchRank]
 		SqlDialect.DescribeSearch(searchType, s));
 	}
 
-	public override string RenderSearchKey(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetSQLFunctionParameterCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 SELECT 5 as [SearchRank], [SchemaName], [TableName]
@@ -310,7 +310,7 @@ ORDER BY [searchText]
 	/// The doubled braces give the literal "{ AS }". The text ends in "ORDER BY " and needs terms
 	/// appended.
 	/// </summary>
-	public override string RenderSearchKeyFormat(SearchType searchType, SqlCmdBatch s = null)
+	public override string GetSQLFunctionColumnCommentsSearchQuery(SearchType searchType, SqlCmdBatch s = null)
 	{
 		return string.Format(@"
 SELECT 6 as [SearchRank], [SchemaName], [TableName]

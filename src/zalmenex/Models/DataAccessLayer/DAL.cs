@@ -769,7 +769,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableNames(SearchType st, string searchString, SqlCmdBatch batch = null)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchQuery(st, null);
+      cmd.CommandText = GetScriptProvider().GetTableNamesSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(batch.AddPrefix(SS_SEARCH_STRING), searchString),
                                                     new SqlParameter(batch.AddPrefix(ST_USER_NAME), GetScriptProvider().GetExtendedPropertyName())});
 
@@ -779,7 +779,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableDesc(SearchType st, string searchString, SqlCmdBatch batch = null)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchParent(st, null);
+      cmd.CommandText = GetScriptProvider().GetTableCommentsSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
                                                     new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
@@ -789,7 +789,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableColumnNames(SearchType st, string searchString, SqlCmdBatch batch = null)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().FormatSearchQuery(st, null);
+      cmd.CommandText = GetScriptProvider().GetTableColumnNamesSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
                                                     new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
@@ -799,7 +799,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableColumnDesc(SearchType st, string searchString, SqlCmdBatch batch = null)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchFull(st, null);
+      cmd.CommandText = GetScriptProvider().GetTableColumnCommentsSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
                                                     new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
@@ -809,7 +809,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchViewNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchPrefix(st, null);
+      cmd.CommandText = GetScriptProvider().GetViewNamesSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] { new SqlParameter(SS_SEARCH_STRING, searchString),
                                                    new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName())});
 
@@ -819,7 +819,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchViewDesc(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchPair(st, null);
+      cmd.CommandText = GetScriptProvider().GetViewCommentsSearchQuery(st, null);
       cmd.Parameters.AddRange(new SqlParameter[] {new SqlParameter(SS_SEARCH_STRING, searchString),
                                                     new SqlParameter(ST_USER_NAME, GetScriptProvider().GetExtendedPropertyName()) });
 
@@ -833,7 +833,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchViewColumnNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().FormatSearchNames(st, null);
+      cmd.CommandText = GetScriptProvider().GetViewColumnNamesSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -843,7 +843,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchProcedureNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchBody(st, null);
+      cmd.CommandText = GetScriptProvider().GetProcedureNamesSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -853,7 +853,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchProcedureDesc(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchAlias(st, null);
+      cmd.CommandText = GetScriptProvider().GetProcedureCommentsSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -863,7 +863,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchProcedureParameterNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchClause(st, null);
+      cmd.CommandText = GetScriptProvider().GetProcedureParameterNamesSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -873,7 +873,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchProcedureParameterDesc(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchAliasType(st, null);
+      cmd.CommandText = GetScriptProvider().GetProcedureParameterCommentsSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -883,7 +883,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchFunctionNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchAliasPair(st, null);
+      cmd.CommandText = GetScriptProvider().GetSQLFunctionNamesSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -893,7 +893,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchFunctionDesc(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchAliasFull(st, null);
+      cmd.CommandText = GetScriptProvider().GetSQLFunctionCommentsSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -903,7 +903,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchFunctionParameterNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchAliasBody(st, null);
+      cmd.CommandText = GetScriptProvider().GetSQLFunctionParameterNamesSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -913,7 +913,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchFunctionParameterDesc(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchKey(st, null);
+      cmd.CommandText = GetScriptProvider().GetSQLFunctionParameterCommentsSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -923,7 +923,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableFunctionColumnNames(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchKeyName(st, null);
+      cmd.CommandText = GetScriptProvider().GetSQLFunctionColumnNamesSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 
@@ -933,7 +933,7 @@ namespace zalmenex.Models.DataAccessLayer
     public SqlDataReader GetSearchTableFunctionColumnDesc(SearchType st, string searchString)
     {
       SqlCommand cmd = GetConnection().CreateCommand();
-      cmd.CommandText = GetScriptProvider().RenderSearchKeyFormat(st, null);
+      cmd.CommandText = GetScriptProvider().GetSQLFunctionColumnCommentsSearchQuery(st, null);
       cmd.Parameters.Add(SS_SEARCH_STRING, SqlDbType.NVarChar);
       cmd.Parameters[SS_SEARCH_STRING].Value = searchString;
 

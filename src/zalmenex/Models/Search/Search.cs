@@ -117,92 +117,92 @@ namespace zalmenex.Models.Search
         private void PerformTableNamesSearch(SqlCmdBatch batch)
         {
             // Name searches only bind the search value, while description searches also bind @names.
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateTableNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetTableNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateTableNames);
         }
 
         private void PerformTableCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchParent(_searchParams.Mode, batch), BuildParams(batch), PopulateTableDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetTableCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateTableDescriptions);
         }
 
         private void PerformTableColumnNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().FormatSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateTableColumnNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetTableColumnNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateTableColumnNames);
         }
 
         private void PerformTableColumnCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchFull(_searchParams.Mode, batch), BuildParams(batch), PopulateTableColumnDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetTableColumnCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateTableColumnDescriptions);
         }
 
         private void PerformViewNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchPrefix(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateViewNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetViewNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateViewNames);
         }
 
         private void PerformViewCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchPair(_searchParams.Mode, batch), BuildParams(batch), PopulateViewDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetViewCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateViewDescriptions);
         }
 
         private void PerformViewColumnNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().FormatSearchNames(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateViewColumnNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetViewColumnNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateViewColumnNames);
         }
 
         private void PerformViewColumnCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchSuffix(_searchParams.Mode, batch), BuildParams(batch), PopulateViewColumnDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetViewColumnCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateViewColumnDescriptions);
         }
 
         private void PerformProcedureNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchBody(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateProcedureNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetProcedureNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateProcedureNames);
         }
 
         private void PerformProcedureCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchAlias(_searchParams.Mode, batch), BuildParams(batch), PopulateProcedureDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetProcedureCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateProcedureDescriptions);
         }
 
         private void PerformProcedureParameterNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchClause(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateProcedureParameterNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetProcedureParameterNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateProcedureParameterNames);
         }
 
         private void PerformProcedureParameterCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchAliasType(_searchParams.Mode, batch), BuildParams(batch), PopulateProcedureParameterDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetProcedureParameterCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateProcedureParameterDescriptions);
         }
 
         private void PerformSQLFunctionNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchAliasPair(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateSQLFunctionNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetSQLFunctionNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateSQLFunctionNames);
         }
 
         private void PerformSQLFunctionCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchAliasFull(_searchParams.Mode, batch), BuildParams(batch), PopulateSQLFunctionDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetSQLFunctionCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateSQLFunctionDescriptions);
         }
 
         private void PerformSQLFunctionParameterNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchAliasBody(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateSQLFunctionParameterNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetSQLFunctionParameterNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateSQLFunctionParameterNames);
         }
 
         private void PerformSQLFunctionParameterCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchKey(_searchParams.Mode, batch), BuildParams(batch), PopulateSQLFunctionParameterDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetSQLFunctionParameterCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateSQLFunctionParameterDescriptions);
         }
 
         private void PerformSQLFunctionColumnNamesSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchKeyName(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateSQLFunctionColumnNames);
+            batch.AddQuery(_dal.GetScriptProvider().GetSQLFunctionColumnNamesSearchQuery(_searchParams.Mode, batch), BuildParamsSearch(batch), PopulateSQLFunctionColumnNames);
         }
 
         private void PerformSQLFunctionColumnCommentsSearch(SqlCmdBatch batch)
         {
-            batch.AddQuery(_dal.GetScriptProvider().RenderSearchKeyFormat(_searchParams.Mode, batch), BuildParams(batch), PopulateSQLFunctionColumnDescriptions);
+            batch.AddQuery(_dal.GetScriptProvider().GetSQLFunctionColumnCommentsSearchQuery(_searchParams.Mode, batch), BuildParams(batch), PopulateSQLFunctionColumnDescriptions);
         }
 
         /// <summary>
