@@ -21,8 +21,7 @@ namespace zalmenex.Controllers
             }
             var dto = new ValueOrError<string, string>(description, objectName);
 
-            JsonResult res = Json(dto, StringTable.gm(-427196387), System.Text.Encoding.UTF8, JsonRequestBehavior.AllowGet);
-            return res;
+            return Json(dto, StringTable.gm(-427196387), System.Text.Encoding.UTF8, JsonRequestBehavior.AllowGet);
         }
 
         [HttpPost]

@@ -60,8 +60,7 @@ namespace zalmenex.Controllers
                 _hierarchyStructure = null;
             }
 
-            JsonResult result = ToJson(_hierarchyStructure);
-            return result;
+            return ToJson(_hierarchyStructure);
         }
  
         public JsonResult JsTreeSearch(string Server, string Database, string searchstring)

@@ -129,8 +129,7 @@ namespace zalmenex.Controllers
                 error = ex.Message;
             }
             Response.Cache.SetCacheability(HttpCacheability.NoCache);
-            JsonResult jsonResult = Json(new {Databases = databases, Error = error}, "application/json", System.Text.Encoding.UTF8);
-            return jsonResult;
+            return Json(new {Databases = databases, Error = error}, "application/json", System.Text.Encoding.UTF8);
         }
 
         private void RemoveCachedConnection(string server, string database)

@@ -95,9 +95,7 @@ namespace zalmenex.Utils
                         port = string.Empty;
                     }
 
-                    string activationWebAppURL = string.Format("{0}://{1}{2}/Login?returnURL=%2fLicense", uri.Scheme, uri.Host, port);
-
-                    return activationWebAppURL;
+                    return string.Format("{0}://{1}{2}/Login?returnURL=%2fLicense", uri.Scheme, uri.Host, port);
                 }
                 catch (Exception)
                 {
@@ -131,7 +129,6 @@ namespace zalmenex.Utils
         private static Dictionary<string, ConnectionInfo> GetSessionConnections()
         {
             var session = HttpContext.Current.Session;
-            string id = HttpContext.Current.Session.SessionID;
             Dictionary<string, ConnectionInfo> connections = (Dictionary<string, ConnectionInfo>)session.Contents["Connections"];
             if (connections == null)
             {
@@ -228,8 +225,7 @@ namespace zalmenex.Utils
         //get the configuration for the current web application
         private static System.Configuration.Configuration GetWebConfig()
         {
-            System.Configuration.Configuration openWebConfiguration = WebConfigurationManager.OpenWebConfiguration(HostingEnvironment.ApplicationVirtualPath);
-            return openWebConfiguration;
+            return WebConfigurationManager.OpenWebConfiguration(HostingEnvironment.ApplicationVirtualPath);
         }
 
         private static string GetConfigValue(string settingName)

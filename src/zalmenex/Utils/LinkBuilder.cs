@@ -31,8 +31,7 @@ namespace zalmenex.Utils
                         where property.GetValue(parameters, null) != null
                         let value = property.GetValue(parameters, null)
                         select property.Name + "=" + HttpUtility.UrlEncode(value.ToString());
-            var qString = string.Join("&", query);
-            return qString;
+            return string.Join("&", query);
         }
         public static string CreateRel(string schemaName, string objectName, string subObjectType, string subObject)
         {

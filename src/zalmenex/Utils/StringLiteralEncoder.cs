@@ -21,7 +21,7 @@ namespace zalmenex.Utils
                     case '\r': sb.Append("\\r"); break;
                     case '\t': sb.Append("\\t"); break;
                     default:
-                        int i = (int)c;
+                        int i = c;
                         if (i < 32 || i > 127)
                         {
                             sb.AppendFormat("\\u{0:X04}", i);

@@ -959,7 +959,7 @@ namespace zalmenex.Models.DataAccessLayer
       if (!reader.IsDBNull(charMaxLengthIdx))
         charMaxLength = reader.GetInt32(charMaxLengthIdx);
       if (!reader.IsDBNull(numericPrecisionIdx))
-        numericPrecision = (int)reader.GetByte(numericPrecisionIdx);
+        numericPrecision = reader.GetByte(numericPrecisionIdx);
       if (!reader.IsDBNull(numericScaleIdx))
         numericScale = reader.GetInt32(numericScaleIdx);
 
